@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Hides the listed objects while something is inside the trigger, restoring only those that were
+/// active on entry.
+/// </summary>
+public class DisableInZone : MonoBehaviour {
+
+	public GameObject[] gameObjects;
+
+	private bool[] wasActive;
+
+	// Use this for initialization
+	void Start () {
+		wasActive = new bool[gameObjects.Length];
+	}
+
+	void OnTriggerEnter(Collider _collider)
+	{
+		
+		for (int i = 0; i < gameObjects.Length; ++i)
+		{
+			// Recorded before hiding so that exit does not turn on objects that started inactive.
+			wasActive[i] = gameObjects[i].activeSelf;
+
+			gameObjects[i].SetActive(false);
+		} 
+	}
+
+	void OnTriggerExit(Collider _collider)
+	{
+		for (int i = 0; i < gameObjects.Length; ++i) {
+			if (wasActive[i])
+				gameObjects[i].SetActive(true);
+		}
+	}
+}
