@@ -119,8 +119,7 @@ public class ActionnableLocker : Actionnable
                 break;
             case eDOORSTATE.CLOSING:
                 timerRotation += Time.deltaTime;
-                // The factor is clamped to 0..1, so a factor above 1.0 is never seen below and the
-                // state stays in OPENING or CLOSING.
+                // The factor is clamped to 0..1; the turn is complete when it reaches 1.
                 float animFactor1 = Mathf.Clamp(timerRotation / RotationDuration, 0f, 1f);
                 Quaternion baseRotation1 = Quaternion.Slerp(endRot, startRot, animFactor1);
 
@@ -128,7 +127,7 @@ public class ActionnableLocker : Actionnable
                 // writes only MeshTransform.
                 myTransform.rotation = MeshTransform.rotation = baseRotation1;
                 
-                if (animFactor1 > 1.0f)
+                if (animFactor1 >= 1.0f)
                 {
                     state = eDOORSTATE.CLOSED;
                 }
@@ -140,7 +139,7 @@ public class ActionnableLocker : Actionnable
 
                 MeshTransform.rotation = baseRotation2;
 
-                if (animFactor2 > 1.0f)
+                if (animFactor2 >= 1.0f)
                 {
                     state = eDOORSTATE.OPENED;
                 }
@@ -152,10 +151,11 @@ public class ActionnableLocker : Actionnable
 
     void Start()
     {
-        // startRot is built from OpenRotation and endRot from CloseRotation, so closing slerps
-        // from CloseRotation back to OpenRotation.
-        startRot = Quaternion.Euler(OpenRotation);
-        endRot = Quaternion.Euler(CloseRotation);
+        // Opening slerps from CloseRotation to OpenRotation, closing back, as Door does.
+        mainCameraTransform = PlayerRaycaster.Instance.transform;
+        myText.fontSize = TextSize;
+        startRot = Quaternion.Euler(CloseRotation);
+        endRot = Quaternion.Euler(OpenRotation);
         if(isOpen == true)
         {
             state = eDOORSTATE.OPENED;

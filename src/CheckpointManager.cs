@@ -20,8 +20,8 @@ public class CheckPointManager : MonoBehaviour
         // is not activated here.
         CheckpointList[ActualCheckPoint].DeactivateCheckpoint();
 
-        // Index 0 and out-of-range values both go through the else branch and end on checkpoint 0.
-        if (_checkpoint > 0 && _checkpoint < CheckpointList.Length)
+        // Out-of-range values go through the else branch and end on checkpoint 0.
+        if (_checkpoint >= 0 && _checkpoint < CheckpointList.Length)
         {
             ActualCheckPoint = _checkpoint;
         }

@@ -202,9 +202,3 @@ public class Key : Actionnable
 	//============================================================================================
 }
 
-[System.Serializable]
-public struct CANDLE_CHEST_ACTIVATION
-{
-    public int chestID;
-    public int value;
-}

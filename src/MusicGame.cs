@@ -221,6 +221,8 @@ public class MusicGame : Actionnable
     #region MonoBehaviour FCT
     void Start()
     {
+        mainCameraTransform = PlayerRaycaster.Instance.transform;
+        myText.fontSize = TextSize;
         // The first play and freeze lengths are drawn here; each later Freeze or UnFreeze draws a
         // new one.
         TimerPlay = Random.Range(minPlayTime, maxPlayTime);

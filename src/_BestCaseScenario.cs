@@ -53,34 +53,6 @@ public struct KitchenHatches
 }
 
 [System.Serializable]
-public struct MovingEventFormer
-{
-    /// <summary>
-    /// Holds the settings for one move event: start, end, facing, duration, and whether the object
-    /// stays afterwards.
-    /// </summary>
-    public MovingEvent myEvent;
-    public Vector3 origin;
-    public Vector3 destination;
-    public Vector3 orientation;
-    public float time;
-    public bool stayAfterMove;
-}
-
-[System.Serializable]
-public struct SpawningEventFormer
-{
-    /// <summary>
-    /// Holds the settings for one spawn event: where, how long it stays, and the delay before it
-    /// appears.
-    /// </summary>
-    public SpawningEvent myEvent;
-    public Vector3 spawnPosition;
-    public float timeToStay;
-    public float delayBeforeSpawn;
-}
-
-[System.Serializable]
 public struct eBCS_LVL
 {
     /// <summary>

@@ -1,0 +1,101 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Builds objects as a scene holds them and runs frames; every test starts from a clean engine.
+/// </summary>
+public abstract class GameTest
+{
+    protected const float Dt = 0.125f;
+    protected GameObject Player, CameraObject, Canvas;
+    protected Camera Cam;
+    protected PlayerMentalHealth Mind;
+    protected PostProcessFXs Fx;
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        OVRPlugin.hmdPresent = false;
+        LuminosityController.LuminosityLevel = 0;
+        BestCaseScenario.CurrentBCS = null;
+        ClownFearSystem.ClownInVision = false;
+        DisableOnAndroid.GlobalDisable = false;
+    }
+
+    protected static GameObject Go(string name, Vector3 position, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.position = position;
+        return go;
+    }
+
+    protected static GameObject Child(GameObject parent, string name, Vector3 localPosition, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.SetParent(parent.transform);
+        go.transform.localPosition = localPosition;
+        return go;
+    }
+
+    protected static AudioClip Clip(float seconds, string name = "clip") => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+    protected static void Run(float seconds, float dt = Dt)
+    {
+        for (int i = 0, n = (int)Math.Round(seconds / dt); i < n; i++) Engine.Tick(dt);
+    }
+
+    protected static void Press(KeyCode key) { Input.SetKey(key, true); Engine.Tick(Dt); Input.SetKey(key, false); Engine.Tick(Dt); }
+
+    /// <summary>Holds a key for the given time, then releases it.</summary>
+    protected static void Hold(KeyCode key, float seconds) { Input.SetKey(key, true); Run(seconds); Input.SetKey(key, false); Engine.Tick(Dt); }
+
+    /// <summary>The flat player rig: body tagged Player, camera looking along +z at eye height.</summary>
+    protected void BuildPlayer(Vector3 at = default)
+    {
+        Player = Go("Player", at, typeof(BoxCollider), typeof(PlayerInstance));
+        Player.tag = "Player";
+        Player.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        Player.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
+        CameraObject = Child(Player, "Camera", new Vector3(0, 1.5f, 0), typeof(Camera), typeof(PlayerRaycaster), typeof(PostProcessFXs),
+            typeof(PlayerMentalHealth), typeof(UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration));
+        CameraObject.GetComponent<PlayerRaycaster>().RaycastLayerMask = ~0;
+        Cam = CameraObject.GetComponent<Camera>();
+        Mind = CameraObject.GetComponent<PlayerMentalHealth>();
+        Fx = CameraObject.GetComponent<PostProcessFXs>();
+        Canvas = Go("Canvas", Vector3.zero);
+    }
+
+    protected static Text TextPrefab() => Go("TextPrefab", Vector3.zero, typeof(Text)).GetComponent<Text>();
+    protected static Image NewImage(string name = "Image") => Go(name, Vector3.zero, typeof(Image)).GetComponent<Image>();
+
+    /// <summary>An Actionnable with its collider, label prefab and (where it has one) loading image.</summary>
+    protected T Usable<T>(Vector3 position, params Type[] extra) where T : Actionnable
+    {
+        var go = Go(typeof(T).Name, position, typeof(BoxCollider));
+        foreach (Type t in extra) go.AddComponent(t);
+        T a = (T)go.AddComponent(typeof(T));
+        a.TextPrefab = TextPrefab();
+        a.Parent = Canvas.transform;
+        a.MeshTransform = go.transform;
+        typeof(T).GetField("LoadingImage")?.SetValue(a, NewImage("Loading"));
+        return a;
+    }
+
+    /// <summary>The label copy that an Actionnable made under its Parent.</summary>
+    protected Text Label(int index = 0) => Canvas.GetComponentsInChildren<Text>(true)[index];
+
+    protected static ShowMessage Messages()
+    {
+        var prefab = Go("MessagePrefab", Vector3.zero, typeof(Text), typeof(CameraAlignement)).GetComponent<Text>();
+        var show = Go("Messages", Vector3.zero, typeof(ShowMessage)).GetComponent<ShowMessage>();
+        show.TextPrefab = prefab;
+        show.Parent = Go("HUD", Vector3.zero).transform;
+        return show;
+    }
+
+    protected static Text MessageText(ShowMessage show) => show.Parent.GetComponentInChildren<Text>();
+}
