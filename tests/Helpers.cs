@@ -24,6 +24,7 @@ public abstract class GameTest
         BestCaseScenario.CurrentBCS = null;
         ClownFearSystem.ClownInVision = false;
         DisableOnAndroid.GlobalDisable = false;
+        Spawned.All.Clear();
     }
 
     protected static GameObject Go(string name, Vector3 position, params Type[] components)
@@ -79,7 +80,7 @@ public abstract class GameTest
         foreach (Type t in extra) go.AddComponent(t);
         T a = (T)go.AddComponent(typeof(T));
         a.TextPrefab = TextPrefab();
-        a.Parent = Canvas.transform;
+        a.Parent = (Canvas ??= Go("Canvas", Vector3.zero)).transform;
         a.MeshTransform = go.transform;
         typeof(T).GetField("LoadingImage")?.SetValue(a, NewImage("Loading"));
         return a;
@@ -87,6 +88,8 @@ public abstract class GameTest
 
     /// <summary>The label copy that an Actionnable made under its Parent.</summary>
     protected Text Label(int index = 0) => Canvas.GetComponentsInChildren<Text>(true)[index];
+
+    protected void LookAt(Component target) => CameraObject.transform.LookAt(target.transform.position);
 
     protected static ShowMessage Messages()
     {
@@ -98,4 +101,23 @@ public abstract class GameTest
     }
 
     protected static Text MessageText(ShowMessage show) => show.Parent.GetComponentInChildren<Text>();
+}
+
+/// <summary>Records the calls an Actionnable receives.</summary>
+public class Probe : Actionnable
+{
+    public readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+    public override void OnActionnableNearBegin() { base.OnActionnableNearBegin(); Calls.Add("NearBegin"); }
+    public override void OnActionnableNear() => Calls.Add("Near");
+    public override void OnActionnableNearEnd() { base.OnActionnableNearEnd(); Calls.Add("NearEnd"); }
+    public override void OnActionnableTriggerPressed() => Calls.Add("Pressed");
+    public override void OnActionnableTriggerDown() => Calls.Add("Down");
+    public override void OnActionnableTriggerReleased() => Calls.Add("Released");
+}
+
+/// <summary>Lists the objects copied from a prefab that carries it.</summary>
+public class Spawned : MonoBehaviour
+{
+    public static readonly System.Collections.Generic.List<GameObject> All = new System.Collections.Generic.List<GameObject>();
+    void Awake() => All.Add(gameObject);
 }
