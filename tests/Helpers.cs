@@ -70,6 +70,77 @@ public abstract class GameTest
         Canvas = Go("Canvas", Vector3.zero);
     }
 
+    protected GameObject Clown;
+    protected ClownFearSystem Fear;
+    protected ClownManager ClownMgr;
+    protected OcclusionCullingByChunk Rooms;
+    protected BGMManager Music;
+    protected AudioSource MusicSource;
+    protected BCSActions Actions;
+
+    /// <summary>
+    /// The player, room 0 around the origin and room 1 at z 40, music by room, the clown parked far
+    /// above with its fear system, animation, smoke and steps, and the scenario actions.
+    /// </summary>
+    protected void BuildWorld()
+    {
+        BuildPlayer();
+        Rooms = Go("Rooms", Vector3.zero, typeof(OcclusionCullingByChunk)).GetComponent<OcclusionCullingByChunk>();
+        Rooms.ChunkList = new[] { Room(0, Vector3.zero), Room(1, new Vector3(0, 0, 40)) };
+        var bgm = Go("Music", Vector3.zero, typeof(AudioSource), typeof(BGMManager));
+        Music = bgm.GetComponent<BGMManager>();
+        MusicSource = bgm.GetComponent<AudioSource>();
+        Music.PlayerInitialRoom = 0;
+        Music.TrackList = new[] { new sBGMMANAGER { clip = Clip(60, "room0"), RoomID = 0 }, new sBGMMANAGER { clip = Clip(60, "room1"), RoomID = 1 } };
+        Clown = Go("Clown", new Vector3(0, 1000, 0), typeof(BoxCollider), typeof(AudioSource), typeof(Animator),
+            typeof(ClownManager), typeof(ClownFearSystem), typeof(ClownAnimationManager));
+        Clown.tag = "Clown";
+        Clown.GetComponent<BoxCollider>().center = Vector3.up;
+        Clown.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        ClownMgr = Clown.GetComponent<ClownManager>();
+        ClownMgr.walkSound = Child(Clown, "Steps", Vector3.zero, typeof(AudioSource)).GetComponent<AudioSource>();
+        ClownMgr.walkSound.clip = Clip(1, "steps");
+        var smoke = Child(Clown, "Smoke", Vector3.zero, typeof(ClownSmoke), typeof(ParticleSystem));
+        smoke.GetComponent<ClownSmoke>().ParticleSystems = new[] { smoke.GetComponent<ParticleSystem>() };
+        Fear = Clown.GetComponent<ClownFearSystem>();
+        Fear.LayerRaycastDetection = ~0;
+        Fear.FxSoundOnLooking = Clip(10, "fear");
+        Fear.ScreamerAudio = Clip(2, "scream");
+        Fear.AudioDeath = Clip(5, "death");
+        Actions = Go("BCS", Vector3.zero, typeof(AudioSource), typeof(BCSActions)).GetComponent<BCSActions>();
+        Actions.Sounds = new AudioClip[14];
+        for (int i = 0; i < 14; i++) Actions.Sounds[i] = Clip(1, "sound" + i);
+    }
+
+    static GameObject Room(int id, Vector3 at)
+    {
+        var room = Go("Room" + id, at, typeof(BoxCollider), typeof(OcclusionVolumeAgent));
+        room.GetComponent<BoxCollider>().isTrigger = true;
+        room.GetComponent<BoxCollider>().center = new Vector3(0, 5, 0);
+        room.GetComponent<BoxCollider>().size = new Vector3(20, 10, 20);
+        room.GetComponent<OcclusionVolumeAgent>().ChunksToShow = new[] { id };
+        return room;
+    }
+
+    /// <summary>The combination chest: a lid and eight wheels with their sound.</summary>
+    protected static Chest BuildChest()
+    {
+        var chest = Go("Chest", new Vector3(0, 0, -10), typeof(Chest)).GetComponent<Chest>();
+        chest.DoorTransform = Child(chest.gameObject, "Lid", Vector3.zero).transform;
+        chest.OpenRotation = new Vector3(-90, 0, 0);
+        chest.RouletteDuration = 0.5f;
+        chest.RoulettesTransforms = new Transform[8];
+        for (int i = 0; i < 8; i++)
+        {
+            var wheel = Child(chest.gameObject, "Wheel" + i, Vector3.zero, typeof(AudioSource));
+            wheel.GetComponent<AudioSource>().clip = Clip(5, "wheel");
+            chest.RoulettesTransforms[i] = wheel.transform;
+        }
+        return chest;
+    }
+
+    protected static string Code(Chest chest) => string.Concat(chest.currentCode);
+
     protected static Text TextPrefab() => Go("TextPrefab", Vector3.zero, typeof(Text)).GetComponent<Text>();
     protected static Image NewImage(string name = "Image") => Go(name, Vector3.zero, typeof(Image)).GetComponent<Image>();
 
