@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -154,6 +155,7 @@ public abstract class GameTest
         a.Parent = (Canvas ??= Go("Canvas", Vector3.zero)).transform;
         a.MeshTransform = go.transform;
         typeof(T).GetField("LoadingImage")?.SetValue(a, NewImage("Loading"));
+        typeof(T).GetField("activation")?.SetValue(a, new CANDLE_CHEST_ACTIVATION[0]);
         return a;
     }
 
@@ -161,6 +163,35 @@ public abstract class GameTest
     protected Text Label(int index = 0) => Canvas.GetComponentsInChildren<Text>(true)[index];
 
     protected void LookAt(Component target) => CameraObject.transform.LookAt(target.transform.position);
+
+    /// <summary>Looks at something and holds the use key on it for a second.</summary>
+    protected void Take(Component target) { LookAt(target); Hold(KeyCode.E, 1f); }
+
+    /// <summary>A story phase whose events the editor wired to these calls.</summary>
+    protected static StoryManager.StoryPhase Phase(string name, string next, UnityAction enter = null, UnityAction update = null, UnityAction exit = null)
+    {
+        var events = new StoryManager.StoryPhaseEvents { OnEnter = new UnityEvent(), OnUpdate = new UnityEvent(), OnExit = new UnityEvent() };
+        if (enter != null) events.OnEnter.AddListener(enter);
+        if (update != null) events.OnUpdate.AddListener(update);
+        if (exit != null) events.OnExit.AddListener(exit);
+        return new StoryManager.StoryPhase { Name = name, NextPhaseName = next, Events = events, EditorControl = new StoryManager.StoryPhaseEditorControl() };
+    }
+
+    protected static StoryManager Story(string first, params StoryManager.StoryPhase[] phases)
+    {
+        var story = Go("Story", Vector3.zero, typeof(StoryManager)).GetComponent<StoryManager>();
+        story.StoryPhases = phases;
+        story.FirstPhaseName = first;
+        story.DebugInfo = new StoryManager.StoryManagerDebugInfo();
+        return story;
+    }
+
+    protected static BCSManager Pacing(params eBCS_LVL[] levels)
+    {
+        var manager = Go("BCSManager", Vector3.zero, typeof(BCSManager)).GetComponent<BCSManager>();
+        manager.BCS_Levels = levels;
+        return manager;
+    }
 
     protected static ShowMessage Messages()
     {

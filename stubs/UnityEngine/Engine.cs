@@ -122,13 +122,16 @@ namespace UnityEngine
             return methods[(type, name)] = found;
         }
 
-        /// <summary>Calls a message method by name on the most derived class that declares it.</summary>
+        /// <summary>
+        /// Calls a message method by name on the most derived class that declares it. As in the
+        /// engine, an exception in one script is logged and the frame goes on.
+        /// </summary>
         internal static void Call(MonoBehaviour b, string name, params object[] args)
         {
             MethodInfo m = Find(b.GetType(), name);
             if (m == null) return;
             try { m.Invoke(b, m.GetParameters().Length == 0 ? null : args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            catch (TargetInvocationException e) { Debug.Log(e.InnerException); }
         }
     }
 
