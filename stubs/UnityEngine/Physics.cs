@@ -36,7 +36,7 @@ namespace UnityEngine
             }
         }
 
-        // Slab test in the box's own space; a ray starting inside the box does not hit it.
+        // Slab test in the box's own space; a ray starting inside the box (or on it) does not hit it.
         internal override bool Raycast(Vector3 origin, Vector3 dir, out float distance)
         {
             distance = 0;
@@ -50,7 +50,7 @@ namespace UnityEngine
                 near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
-            if (near > far || near < 0) return false;
+            if (near > far || near <= 1e-4f) return false;
             distance = near;
             return true;
         }
