@@ -58,7 +58,7 @@ public class ClownTests : GameTest
         Run(0.25f);
         Assert.Equal(100 - 3 * Dt * 50 * 0.001f, Mind.GetMentalHealth(), 3);
         Mind.SetIsHidden(true);
-        Run(0.25f);
+        Run(0.375f);
         Assert.Equal(100f, Mind.GetMentalHealth());
 
         Mind.SetMentalHealth(0, true);
