@@ -113,7 +113,7 @@ public abstract class GameTest
         for (int i = 0; i < 14; i++) Actions.Sounds[i] = Clip(1, "sound" + i);
     }
 
-    static GameObject Room(int id, Vector3 at)
+    protected static GameObject Room(int id, Vector3 at)
     {
         var room = Go("Room" + id, at, typeof(BoxCollider), typeof(OcclusionVolumeAgent));
         room.GetComponent<BoxCollider>().isTrigger = true;
