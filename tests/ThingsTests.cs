@@ -373,6 +373,7 @@ public class ThingsTests : GameTest
         game.FadeWithDistance = true;
         var music = game.GetComponent<AudioSource>();
         Engine.Tick(Dt);
+        Assert.Equal(80, Label().fontSize);
         Assert.True(music.isPlaying);
         Assert.Equal(0.5f * (1 - (float)System.Math.Sqrt(11.25) / 70) + 0.5f * (1 - 1.5f * 0.4f), music.volume, 4);
         Run(0.875f);
