@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
     public class AsyncOperation
     {
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
         internal Scene scene;
     }
 
@@ -45,7 +44,6 @@ namespace UnityEngine.SceneManagement
                 pending.Remove(op);
                 Engine.DestroyAll();
                 active = op.scene;
-                op.isDone = true;
                 sceneLoaded?.Invoke(active, LoadSceneMode.Single);
             }
         }
