@@ -254,6 +254,9 @@ public class PlayerTests : GameTest
         show.DisplayMessage("Go", 0.25f);
         Run(0.75f);
         Assert.Equal(0.5f, text.color.a, 3);
+        show.DisplayMessage("Stop", 0.25f, 0.25f);
+        Run(0.375f);
+        Assert.Equal(0.5f, text.color.a, 3);
 
         CameraObject.transform.rotation = Quaternion.Euler(0, 90, 0);
         var slow = Go("Sign", Vector3.zero, typeof(CameraAlignement));
