@@ -6,27 +6,6 @@ using Xunit;
 
 public class ClownTests : GameTest
 {
-    static BestCaseScenario Scenario(params LookDetector[] triggers)
-    {
-        var bcs = Go("Scenario", Vector3.zero, typeof(BestCaseScenario)).GetComponent<BestCaseScenario>();
-        bcs.Triggers = triggers;
-        bcs.OnTriggerActivation = new UnityEvent();
-        bcs.OnTriggerMovingEvent = new MovingEventFormer[0];
-        bcs.OnTriggerSpawningEvent = new SpawningEventFormer[0];
-        bcs.OnTriggerScreamySpawnEvent = new ScreamySpawnEventFormer[0];
-        return bcs;
-    }
-
-    /// <summary>A look detector at the given spot whose zone holds the player.</summary>
-    static LookDetector Detector(Vector3 at)
-    {
-        var detector = Go("Detector", at, typeof(BoxCollider), typeof(LookDetector));
-        var zone = Child(detector, "Zone", Vector3.zero, typeof(BoxCollider), typeof(MoveDetectorChild));
-        zone.GetComponent<BoxCollider>().isTrigger = true;
-        zone.transform.position = Vector3.zero;
-        return detector.GetComponent<LookDetector>();
-    }
-
     AudioSource Voice => Clown.GetComponent<AudioSource>();
 
     [Fact]

@@ -142,6 +142,27 @@ public abstract class GameTest
 
     protected static string Code(Chest chest) => string.Concat(chest.currentCode);
 
+    protected static BestCaseScenario Scenario(params LookDetector[] triggers)
+    {
+        var bcs = Go("Scenario", Vector3.zero, typeof(BestCaseScenario)).GetComponent<BestCaseScenario>();
+        bcs.Triggers = triggers;
+        bcs.OnTriggerActivation = new UnityEvent();
+        bcs.OnTriggerMovingEvent = new MovingEventFormer[0];
+        bcs.OnTriggerSpawningEvent = new SpawningEventFormer[0];
+        bcs.OnTriggerScreamySpawnEvent = new ScreamySpawnEventFormer[0];
+        return bcs;
+    }
+
+    /// <summary>A look detector at the given spot whose zone holds the player.</summary>
+    protected static LookDetector Detector(Vector3 at)
+    {
+        var detector = Go("Detector", at, typeof(BoxCollider), typeof(LookDetector));
+        var zone = Child(detector, "Zone", Vector3.zero, typeof(BoxCollider), typeof(MoveDetectorChild));
+        zone.GetComponent<BoxCollider>().isTrigger = true;
+        zone.transform.position = Vector3.zero;
+        return detector.GetComponent<LookDetector>();
+    }
+
     protected static Text TextPrefab() => Go("TextPrefab", Vector3.zero, typeof(Text)).GetComponent<Text>();
     protected static Image NewImage(string name = "Image") => Go(name, Vector3.zero, typeof(Image)).GetComponent<Image>();
 

@@ -76,10 +76,7 @@ public class PlayerTests : GameTest
         Assert.Equal(new[] { "NearEnd", "Released", "NearEnd" }, probe.Calls);
 
         probe.gameObject.SetActive(false);
-        var detector = Go("Detector", new Vector3(0, 1.5f, 4), typeof(BoxCollider), typeof(LookDetector)).GetComponent<LookDetector>();
-        var zone = Child(detector.gameObject, "Zone", Vector3.zero, typeof(BoxCollider), typeof(MoveDetectorChild));
-        zone.GetComponent<BoxCollider>().isTrigger = true;
-        zone.transform.position = Vector3.zero;
+        LookDetector detector = Detector(new Vector3(0, 1.5f, 4));
         Engine.Tick(Dt);
         Engine.Tick(Dt);
         Engine.Tick(Dt);

@@ -60,15 +60,8 @@ public class RulesTests : GameTest
     public void Scenario_IsClaimedButNotPlayedWhileTheClownScreamsAndDoesNothingWithoutAClown()
     {
         BuildWorld();
-        var detector = Go("Detector", new Vector3(0, 1.5f, 4), typeof(BoxCollider), typeof(LookDetector));
-        var zone = Child(detector, "Zone", Vector3.zero, typeof(BoxCollider), typeof(MoveDetectorChild));
-        zone.GetComponent<BoxCollider>().isTrigger = true;
-        var scenario = Go("Scenario", Vector3.zero, typeof(BestCaseScenario)).GetComponent<BestCaseScenario>();
-        scenario.Triggers = new[] { detector.GetComponent<LookDetector>() };
-        scenario.OnTriggerActivation = new UnityEvent();
-        scenario.OnTriggerMovingEvent = new MovingEventFormer[0];
-        scenario.OnTriggerSpawningEvent = new SpawningEventFormer[0];
-        scenario.OnTriggerScreamySpawnEvent = new ScreamySpawnEventFormer[0];
+        LookDetector detector = Detector(new Vector3(0, 1.5f, 4));
+        BestCaseScenario scenario = Scenario(detector);
         int played = 0;
         scenario.OnTriggerActivation.AddListener(() => played++);
         var pacing = Pacing(new eBCS_LVL { BCS_Frequence = 1, BCS_List = new[] { scenario } });
