@@ -288,10 +288,8 @@ public class StoryTests : GameTest
         BuildPlayer();
         ShowMessage show = Messages();
         var key = Usable<Candle>(Ahead);
-        key.activation = new CANDLE_CHEST_ACTIVATION[0];
         var boxKey = Usable<Key>(Ahead);
         boxKey.keyGraphism = Child(boxKey.gameObject, "Graphism", Vector3.zero);
-        boxKey.activation = new CANDLE_CHEST_ACTIVATION[0];
         var keyPhase = Go("KeyPhase", Vector3.zero, typeof(KeyPhase)).GetComponent<KeyPhase>();
         keyPhase.KeyObject = key.gameObject;
         var strongBox = Go("StrongBox", Vector3.zero, typeof(StrongBox)).GetComponent<StrongBox>();
