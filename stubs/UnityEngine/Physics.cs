@@ -108,10 +108,11 @@ namespace UnityEngine
         internal static void Step()
         {
             Collider[] all = Engine.Live<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToArray();
+            Bounds[] boxes = all.Select(c => c.bounds).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
-                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && all[i].bounds.Overlaps(all[j].bounds))
+                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && boxes[i].Overlaps(boxes[j]))
                         now.Add((all[i], all[j]));
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToArray()) Send(pair, "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p) && p.Item1 && p.Item2).ToArray()) Send(pair, "OnTriggerExit");
