@@ -24,11 +24,11 @@ public class ActionTriggerer : MonoBehaviour {
         if (Physics.Raycast(myTransform.position, myTransform.forward, out hitInfo, Mathf.Infinity, RaycastLayerMask))
         {
             var actionnableFound = hitInfo.transform.GetComponent<Actionnable>();
-            if (actionnableFound)
+            if (actionnableFound || lastActionnable != null)
             {
                 // The ray has no length limit, so the nearest collider on the mask hides anything
                 // behind it; each object's own reach is checked here.
-                if (hitInfo.distance <= actionnableFound.RaycastDistance)
+                if (actionnableFound && hitInfo.distance <= actionnableFound.RaycastDistance)
                 {
                     if (lastActionnable != actionnableFound)
                     {

@@ -58,6 +58,7 @@ public class CheckPointManager : MonoBehaviour
         {
             Debug.Log("[CheckPointManager] : There is no checkpoint in CheckPointManager. The instance will autodestruct.");
             Destroy(gameObject);
+            EndOfList = true;
         }
     }
 

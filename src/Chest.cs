@@ -134,7 +134,7 @@ public class Chest : MonoBehaviour
         newRoulette.transform = RoulettesTransforms[_index];
         newRoulette.timer = 0.0f;
         newRoulette.rot0 = newRoulette.transform.rotation;
-        newRoulette.rotF = newRoulette.rot0 * ((_direction > 0) ? diffAngleM : diffAngleP);
+        newRoulette.rotF = newRoulette.rot0 * ((_direction > 0) ? diffAngleP : diffAngleM);
         newRoulette.index = _index;
 
         newRoulette.prevNumber = currentCode[_index];

@@ -222,7 +222,6 @@ public class ClownFearSystem : MonoBehaviour {
 			// DoScreamer3 waits until playerWalk reaches half of this delay before the clown
 			// appears.
 			delay = Random.Range(DelayMin, DelayMax);
-			BGMManager.Instance.StopMusic();
 		}
 
 		public void DoScreamer() {
@@ -311,6 +310,7 @@ public class ClownFearSystem : MonoBehaviour {
 
 		public void DoScreamer3() {
 			PlayerMentalHealth.Instance.SetMentalHealth(60f, true);
+			BGMManager.Instance.StopMusic();
 			// The clown stays hidden high above the camera until the player has walked long
 			// enough.
 			transform.localPosition = new Vector3(0, 1000f, 0f);	

@@ -66,8 +66,8 @@ public class Ending : MonoBehaviour
     */
     private void CheckTriggerExit()
     {
-        // Fires on every update while detection holds, so these calls repeat each frame.
-        if (triggerExit.GetIsMoveDetected())
+        // Fires once, on the first frame the exit is detected.
+        if (!sylelixDetection && triggerExit.GetIsMoveDetected())
         {
             sylelixDetection = true;
             ClownFearSystem.Instance.SetEnding(true);

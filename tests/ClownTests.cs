@@ -11,12 +11,20 @@ public class ClownTests : GameTest
     [Fact]
     public void J40_ClownFear_SightLookAndRoomDrainSanityThenScreamerDeathAndReload()
     {
+        Application.LoadLevel(3);
+        Engine.Tick(Dt);
         BuildWorld();
         Fear.DelayMin = Fear.DelayMax = 1;
         Fear.DeathDuration = 1;
         Fear.RippingTime = 0.5f;
         ClownMgr.SetClownPosition(new Vector3(3, 0, 10));
         Music.SetONDelayed(0);
+        var wall = Go("Wall", new Vector3(1.5f, 1, 5), typeof(BoxCollider));
+        wall.GetComponent<BoxCollider>().size = new Vector3(2, 4, 1);
+        Run(0.25f);
+        Assert.False(ClownFearSystem.ClownInVision);
+        Assert.Equal(100f, Mind.GetMentalHealth());
+        wall.SetActive(false);
         Run(0.5f);
         Assert.True(ClownFearSystem.ClownInVision);
         Assert.Equal(100 - 4 * 0.75f * Dt, Mind.GetMentalHealth(), 4);
@@ -45,8 +53,8 @@ public class ClownTests : GameTest
         Assert.True(Fear.Screamer);
         Assert.Equal(CameraObject.transform, Clown.transform.parent);
         Assert.True(Clown.GetComponent<BoxCollider>().isTrigger);
-        Assert.Equal(1 - Dt, MusicSource.volume);
         Run(1f);
+        Assert.Equal(0f, MusicSource.volume);
         Assert.Equal(1000f, Clown.transform.localPosition.y);
         Input.SetKey(KeyCode.W, true);
         Run(0.5f);
@@ -60,7 +68,8 @@ public class ClownTests : GameTest
         Assert.True(Voice.pitch < 1);
         Run(1.5f);
         Assert.False(MusicSource.isPlaying);
-        Assert.False(Clown);
+        Assert.False(Player);
+        Assert.Equal(3, Application.loadedLevel);
     }
 
     [Fact]
@@ -340,6 +349,7 @@ public class ClownTests : GameTest
         var flash = Go("Flash", Vector3.zero, typeof(BoxCollider), typeof(AudioSource), typeof(Screamer_Flash)).GetComponent<Screamer_Flash>();
         flash.GetComponent<BoxCollider>().isTrigger = true;
         flash.GetComponent<AudioSource>().clip = Clip(2);
+        flash.GetComponent<AudioSource>().playOnAwake = false;
         flash.img_Screamer = image;
         flash.f_SoundDuration = 1;
         flash.Repetitions = new[]
@@ -352,7 +362,7 @@ public class ClownTests : GameTest
         Run(0.5f);
         Assert.False(none);
         Assert.False(flash.GetComponent<AudioSource>().isPlaying);
-        Go("Visitor", Vector3.zero, typeof(BoxCollider));
+        Go("Visitor", Vector3.zero, typeof(BoxCollider), typeof(Rigidbody));
         Engine.Tick(Dt);
         Assert.True(flash.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(0f, image.color.a);
@@ -375,6 +385,7 @@ public class ClownTests : GameTest
         var thrower = Go("Throw", Vector3.zero, typeof(BoxCollider), typeof(AudioSource), typeof(Screamer_Throw)).GetComponent<Screamer_Throw>();
         thrower.GetComponent<BoxCollider>().isTrigger = true;
         thrower.GetComponent<AudioSource>().clip = Clip(2);
+        thrower.GetComponent<AudioSource>().playOnAwake = false;
         thrower.img_Screamer = image;
         thrower.v_BeginPosAndScale = new Vector3(0, 0, 1);
         thrower.v_EndPosAndScale = new Vector3(100, 50, 2);
@@ -383,7 +394,7 @@ public class ClownTests : GameTest
         thrower.f_SoundDuration = 1.5f;
         Run(0.5f);
         Assert.Equal(0f, image.color.a);
-        Go("Visitor", Vector3.zero, typeof(BoxCollider));
+        Go("Visitor", Vector3.zero, typeof(BoxCollider), typeof(Rigidbody));
         Engine.Tick(Dt);
         Assert.True(image.color.a > 0);
         Assert.True(thrower.GetComponent<AudioSource>().isPlaying);

@@ -9,8 +9,11 @@ using Xunit;
 /// <summary>
 /// Builds objects as a scene holds them and runs frames; every test starts from a clean engine.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
+    readonly System.IO.StringWriter log = new System.IO.StringWriter();
+    protected string Logged => log.ToString();
+
     protected const float Dt = 0.125f;
     protected GameObject Player, CameraObject, Canvas;
     protected Camera Cam;
@@ -26,6 +29,14 @@ public abstract class GameTest
         ClownFearSystem.ClownInVision = false;
         DisableOnAndroid.GlobalDisable = false;
         Spawned.All.Clear();
+        Console.SetOut(log);
+    }
+
+    /// <summary>A script's exception, logged by the engine as it goes on, fails the test.</summary>
+    public void Dispose()
+    {
+        Console.SetOut(new System.IO.StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        Assert.DoesNotMatch(@"(?m)^[\w.]+Exception\b", log.ToString());
     }
 
     protected static GameObject Go(string name, Vector3 position, params Type[] components)
@@ -58,7 +69,8 @@ public abstract class GameTest
     /// <summary>The flat player rig: body tagged Player, camera looking along +z at eye height.</summary>
     protected void BuildPlayer(Vector3 at = default)
     {
-        Player = Go("Player", at, typeof(BoxCollider), typeof(PlayerInstance));
+        Player = Go("Player", at, typeof(BoxCollider), typeof(Rigidbody), typeof(PlayerInstance));
+        Player.GetComponent<Rigidbody>().isKinematic = true;
         Player.tag = "Player";
         Player.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
         Player.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
@@ -93,9 +105,10 @@ public abstract class GameTest
         MusicSource = bgm.GetComponent<AudioSource>();
         Music.PlayerInitialRoom = 0;
         Music.TrackList = new[] { new sBGMMANAGER { clip = Clip(60, "room0"), RoomID = 0 }, new sBGMMANAGER { clip = Clip(60, "room1"), RoomID = 1 } };
-        Clown = Go("Clown", new Vector3(0, 1000, 0), typeof(BoxCollider), typeof(AudioSource), typeof(Animator),
+        Clown = Go("Clown", new Vector3(0, 1000, 0), typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Animator),
             typeof(ClownManager), typeof(ClownFearSystem), typeof(ClownAnimationManager));
         Clown.tag = "Clown";
+        Clown.GetComponent<Rigidbody>().isKinematic = true;
         Clown.GetComponent<BoxCollider>().center = Vector3.up;
         Clown.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
         ClownMgr = Clown.GetComponent<ClownManager>();

@@ -302,7 +302,7 @@ public class MediaTests : GameTest
         hidden.SetActive(false);
         zone.GetComponent<DisableInZone>().gameObjects = new[] { shown, hidden };
         Engine.Tick(Dt);
-        var visitor = Go("Visitor", new Vector3(0, 0, 0.5f), typeof(BoxCollider));
+        var visitor = Go("Visitor", new Vector3(0, 0, 0.5f), typeof(BoxCollider), typeof(Rigidbody));
         Engine.Tick(Dt);
         Assert.False(shown.activeSelf || hidden.activeSelf);
         visitor.transform.position = new Vector3(0, 0, 5);

@@ -86,6 +86,7 @@ public class PlayerTests : GameTest
     [Fact]
     public void J11_KeyOnlyTrigger_RoutesEventsByKeyAlone()
     {
+        BuildPlayer();
         var probe = Usable<Probe>(new Vector3(0, 0, 3));
         probe.RaycastDistance = 5;
         var triggerer = Go("Eye", Vector3.zero, typeof(ActionTriggerer)).GetComponent<ActionTriggerer>();
@@ -102,6 +103,18 @@ public class PlayerTests : GameTest
         triggerer.transform.rotation = Quaternion.Euler(0, 90, 0);
         Engine.Tick(Dt);
         Assert.Equal(new[] { "NearEnd", "Released" }, probe.Calls);
+
+        var candle = Usable<Candle>(new Vector3(0, 0, -3));
+        Go("Wall", new Vector3(3, 0, 0), typeof(BoxCollider));
+        triggerer.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Input.SetKey(KeyCode.E, true);
+        Run(0.5f);
+        triggerer.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Engine.Tick(Dt);
+        Assert.True(Label(1).color.a < 1);
+        triggerer.transform.rotation = Quaternion.Euler(0, 180, 0);
+        Run(0.75f);
+        Assert.False(candle.Taken);
     }
 
     [Fact]

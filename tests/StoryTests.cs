@@ -319,19 +319,20 @@ public class StoryTests : GameTest
         var exit = Go("Exit", new Vector3(0, 1.5f, -12), typeof(BoxCollider), typeof(LookDetector)).GetComponent<LookDetector>();
         var zone = Child(exit.gameObject, "Zone", new Vector3(20, 0, 0), typeof(BoxCollider), typeof(MoveDetectorChild));
         zone.GetComponent<BoxCollider>().isTrigger = true;
+        var ending = Go("Ending", Vector3.zero, typeof(AudioSource), typeof(Ending)).GetComponent<Ending>();
+        var heartbeat = ending.GetComponent<AudioSource>();
+        heartbeat.clip = Clip(30);
+        heartbeat.playOnAwake = false;
+        ending.DoorsToLock = new[] { door };
+        ending.triggerExit = exit;
+        Story("Ending", Phase("Ending", "End", ending.EnterEnding, ending.UpdateEnding, ending.ExitEnding));
         var nose = Go("Nose", new Vector3(0.8f, 1.5f, -6), typeof(BoxCollider), typeof(MeshRenderer), typeof(TrailRenderer), typeof(NoseTrick));
         nose.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
         nose.GetComponent<TrailRenderer>().sharedMaterial = new Material((Shader)null);
         var trick = nose.GetComponent<NoseTrick>();
         trick.NoseSpeed = 4;
         trick.LayerRaycastDetection = ~0;
-        var ending = Go("Ending", Vector3.zero, typeof(AudioSource), typeof(Ending)).GetComponent<Ending>();
-        var heartbeat = ending.GetComponent<AudioSource>();
-        heartbeat.clip = Clip(30);
-        ending.DoorsToLock = new[] { door };
-        ending.triggerExit = exit;
         ending.Nose = nose;
-        Story("Ending", Phase("Ending", "End", ending.EnterEnding, ending.UpdateEnding, ending.ExitEnding));
         Run(0.5f);
         Assert.True(nose.activeSelf);
         Assert.True(door.Locked);
@@ -341,12 +342,12 @@ public class StoryTests : GameTest
 
         zone.transform.position = Vector3.zero;
         Run(0.5f);
-        Assert.True(heartbeat.isPlaying);
+        Assert.True(heartbeat.time > Dt);
         Assert.True(nose.GetComponent<MeshRenderer>().enabled);
         Assert.True(nose.transform.position.z > -6f);
         float gap = -nose.transform.position.z;
         Assert.Equal(gap / 3, nose.GetComponent<MeshRenderer>().material.color.a, 3);
-        Player.transform.position = new Vector3(0, 0, 3);
+        Player.transform.position = new Vector3(0, 0, 0.25f);
         Engine.Tick(Dt);
         Assert.Equal(Vector3.zero, Player.transform.position);
         Run(1.5f);
@@ -365,7 +366,7 @@ public class StoryTests : GameTest
         var story = Story("Walk", Phase("Walk", "After", null, test.CheckPhaseEnd), Phase("After", "End"));
         Run(0.5f);
         Assert.Equal("Walk", story.DebugInfo.CurrentPhaseName);
-        Go("Crate", new Vector3(0, 0, 10.5f), typeof(BoxCollider));
+        Go("Crate", new Vector3(0, 0, 10.5f), typeof(BoxCollider), typeof(Rigidbody));
         Engine.Tick(Dt);
         Engine.Tick(Dt);
         Assert.Equal("After", story.DebugInfo.CurrentPhaseName);
@@ -401,22 +402,16 @@ public class StoryTests : GameTest
         Assert.False(second.activeSelf);
         Assert.True(manager.CheckpointList[1].GetIsOver());
 
-        var console = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        try
-        {
-            manager.LoadCheckpoint(0);
-            manager.LoadCheckpoint(1);
-            Assert.Equal("", log.ToString());
-            manager.LoadCheckpoint(2);
-            Assert.Contains("out of limits", log.ToString());
-        }
-        finally { System.Console.SetOut(console); }
+        manager.LoadCheckpoint(0);
+        manager.LoadCheckpoint(1);
+        Assert.DoesNotContain("out of limits", Logged);
+        manager.LoadCheckpoint(2);
+        Assert.Contains("out of limits", Logged);
 
         var empty = Go("Checkpoints", Vector3.zero, typeof(CheckPointManager));
         empty.GetComponent<CheckPointManager>().CheckpointList = new Checkpoint[0];
         Engine.Tick(Dt);
         Assert.False(empty);
+        Assert.Contains("no checkpoint", Logged);
     }
 }

@@ -229,15 +229,16 @@ public class ThingsTests : GameTest
         Press(KeyCode.E);
         Assert.True(chest.RoulettesTransforms[3].GetComponent<AudioSource>().isPlaying);
         Press(KeyCode.E); // ignored: the wheel is still turning
+        chest.SetNumber(4, 5);
         Run(0.5f);
-        Assert.Equal("66656666", Code(chest));
-        Assert.Equal(36f, chest.RoulettesTransforms[3].eulerAngles.x, 2);
+        Assert.Equal("66655666", Code(chest));
+        Assert.Equal(chest.RoulettesTransforms[4].forward, chest.RoulettesTransforms[3].forward);
 
         chest.SetNumber(0, 9);
         Run(0.5f);
         chest.ChangeNumber(0, 1);
         Run(0.5f);
-        Assert.Equal("06656666", Code(chest));
+        Assert.Equal("06655666", Code(chest));
         Run(1f);
         Assert.Equal(Vector3.forward, chest.DoorTransform.forward);
 

@@ -25,6 +25,7 @@ namespace UnityEngine
             MonoBehaviour[] frame = behaviours.ToArray();
             foreach (MonoBehaviour b in frame)
                 if (!b.destroyed && !b.awoken && b.gameObject.activeInHierarchy) { b.awoken = true; Call(b, "Awake"); }
+            foreach (AudioSource source in Live<AudioSource>()) source.Awaken();
             foreach (MonoBehaviour b in frame)
                 if (Runs(b) && b.awoken && !b.started) { b.started = true; Call(b, "Start"); }
             Physics.Step();
@@ -104,6 +105,7 @@ namespace UnityEngine
                 if (dup is MonoBehaviour b) b.awoken = b.started = false;
                 if (dup is Renderer r) r.CopyState();
                 if (dup is Animator an) an.CopyState();
+                if (dup is AudioSource audio) audio.wasActive = false;
                 copy.Attach(dup);
             }
             foreach (Transform child in source.children.ToArray()) Clone(child, t);

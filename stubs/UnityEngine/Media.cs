@@ -24,6 +24,7 @@ namespace UnityEngine
         public float time;
         float vol = 1f, delay = -1f;
         bool playing;
+        internal bool wasActive;
 
         public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
         public bool isPlaying => playing;
@@ -32,6 +33,14 @@ namespace UnityEngine
         public void PlayDelayed(float seconds) { playing = false; delay = seconds; }
         public void Pause() => playing = false;
         public void Stop() { playing = false; delay = -1f; time = 0f; }
+
+        // As in the engine, an enabled source set to play on awake starts when its object becomes active.
+        internal void Awaken()
+        {
+            bool active = gameObject.activeInHierarchy;
+            if (active && !wasActive && enabled && playOnAwake && clip != null) Play();
+            wasActive = active;
+        }
 
         internal void Advance(float dt)
         {

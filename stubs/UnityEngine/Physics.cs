@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): colliders, raycasts, trigger messages and the
-// camera frustum test, written from what the game's scripts call. Rigidbody only holds its values.
+// camera frustum test, written from what the game's scripts call. Rigidbody only holds its values
+// (no simulation) and marks what moves, for the trigger messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -104,15 +105,17 @@ namespace UnityEngine
 
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        // Trigger enter/exit messages for pairs whose boxes start or stop overlapping.
+        // Trigger enter/exit messages for pairs whose boxes start or stop overlapping; as in the
+        // engine, only a pair in which one of the two has a Rigidbody (on it or a parent) gets them.
         internal static void Step()
         {
             Collider[] all = Engine.Live<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToArray();
             Bounds[] boxes = all.Select(c => c.bounds).ToArray();
+            bool[] moving = all.Select(c => c.GetComponentInParent<Rigidbody>() != null).ToArray();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
-                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && boxes[i].Overlaps(boxes[j]))
+                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && (moving[i] || moving[j]) && boxes[i].Overlaps(boxes[j]))
                         now.Add((all[i], all[j]));
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToArray()) Send(pair, "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p) && p.Item1 && p.Item2).ToArray()) Send(pair, "OnTriggerExit");
