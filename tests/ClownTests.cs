@@ -191,7 +191,7 @@ public class ClownTests : GameTest
         a.OnTriggerActivation.AddListener(() => calls.Add("atomic"));
         b.OnTriggerActivation.AddListener(() => bRuns++);
         b.OnTriggerActivation.AddListener(() => Actions.PlaySound("3"));
-        far.GetComponentInChildren<MoveDetectorChild>().transform.position = new Vector3(20, 0, 0);
+        far.GetComponentInChildren<MoveDetectorChild>().transform.position = new Vector3(3, 0, 0);
         var crawl = new MovingEventFormer { origin = new Vector3(0, 0, 20), destination = new Vector3(4, 0, 20), time = 2, stayAfterMove = true };
         crawl.myEvent.AddListener(Actions.CrawlFromOriginToDestination);
         var spawn = new SpawningEventFormer { spawnPosition = Vector3.one, timeToStay = 3, delayBeforeSpawn = 4 };
@@ -206,7 +206,7 @@ public class ClownTests : GameTest
         Run(0.5f);
         Assert.Equal(a, BestCaseScenario.CurrentBCS);
         Assert.Equal(new[] { "atomic", "spawn 1 3 4", "scream 1 5" }, calls);
-        Assert.False(near.GetComponent<BoxCollider>().enabled);
+        Assert.False(near.GetComponent<BoxCollider>().enabled || far.GetComponent<BoxCollider>().enabled);
         Assert.Equal(eCLOWNANIMSTATE.eCRAWLING, ClownMgr.GetAnimManager().ClownState);
         far.GetComponentInChildren<MoveDetectorChild>().transform.position = Vector3.zero;
         Run(1.25f);

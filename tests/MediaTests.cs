@@ -8,6 +8,7 @@ public class MediaTests : GameTest
     {
         var go = Go(name, Vector3.zero, typeof(AudioSource));
         foreach (var t in components) go.AddComponent(t);
+        go.GetComponent<AudioSource>().clip = Clip(60);
         return go.GetComponent<AudioSource>();
     }
 
@@ -54,6 +55,7 @@ public class MediaTests : GameTest
         source.volume = 0.8f;
         var fader = source.gameObject.AddComponent<SoundControl>();
         Run(0.5f);
+        Assert.True(source.isPlaying);
         Assert.Equal(0.4f, source.volume, 3);
         Run(1f);
         Assert.Equal(0.8f, source.volume, 3);
@@ -96,6 +98,7 @@ public class MediaTests : GameTest
         var heart = source.GetComponent<HeartbeatController>();
         heart.Stress = 50;
         Engine.Tick(Dt);
+        Assert.True(source.isPlaying);
         Assert.Equal(0.275f, source.volume, 4);
         Assert.Equal(1.15f, source.pitch, 4);
         heart.Stress = 25;

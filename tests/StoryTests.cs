@@ -85,7 +85,7 @@ public class StoryTests : GameTest
     CandleOne MakeCandleOne(Candle candle)
     {
         var one = Go("CandleOne", new Vector3(0, 1.5f, 10), typeof(CandleOne)).GetComponent<CandleOne>();
-        Child(one.gameObject, "Song", Vector3.zero, typeof(AudioSource));
+        Child(one.gameObject, "Song", Vector3.zero, typeof(AudioSource)).GetComponent<AudioSource>().clip = Clip(60);
         one.CandleOneObject = candle.gameObject;
         return one;
     }
@@ -108,6 +108,7 @@ public class StoryTests : GameTest
         Run(0.25f);
         float expected = 0.7f * (1 - (float)System.Math.Sqrt(102.25) / 70) + 0.3f * (1 - 1.5f * 0.4f);
         Assert.Equal(expected, one.GetComponentInChildren<AudioSource>().volume, 4);
+        Assert.True(one.GetComponentInChildren<AudioSource>().isPlaying);
         Assert.False(pacing.BCS_Levels[0].isActive);
 
         Take(candle);
