@@ -33,9 +33,12 @@ public class ClownTests : GameTest
         Assert.Equal(new Vector3(-3, 0, -10).normalized, Clown.transform.forward);
 
         ClownMgr.SetClownPosition(new Vector3(0, 0, 10));
-        float before = Mind.GetMentalHealth();
-        Run(0.25f);
-        Assert.Equal(before - 2 * 1.75f * Dt, Mind.GetMentalHealth(), 4);
+        Fear.LayerRaycastDetection = 0; // the clown sees nothing: only the direct look counts
+        float before = Mind.GetMentalHealth(), volume = Voice.volume;
+        Run(0.375f);
+        Assert.Equal(before - 3 * Dt, Mind.GetMentalHealth(), 4);
+        Assert.Equal(volume + 4 * Dt, Voice.volume, 4);
+        Fear.LayerRaycastDetection = ~0;
 
         CameraObject.transform.rotation = Quaternion.Euler(0, 180, 0);
         Run(1f);
@@ -389,7 +392,7 @@ public class ClownTests : GameTest
         thrower.img_Screamer = image;
         thrower.v_BeginPosAndScale = new Vector3(0, 0, 1);
         thrower.v_EndPosAndScale = new Vector3(100, 50, 2);
-        thrower.ac_ProgressionCurve = new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+        thrower.ac_ProgressionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0.2f), new Keyframe(1, 1));
         thrower.f_DurationThrow = 1;
         thrower.f_SoundDuration = 1.5f;
         Run(0.5f);
@@ -399,8 +402,8 @@ public class ClownTests : GameTest
         Assert.True(image.color.a > 0);
         Assert.True(thrower.GetComponent<AudioSource>().isPlaying);
         Run(0.375f);
-        Assert.Equal(50f, image.rectTransform.anchoredPosition.x, 3);
-        Assert.Equal(2f, image.rectTransform.localScale.x, 3);
+        Assert.Equal(20f, image.rectTransform.anchoredPosition.x, 3);
+        Assert.Equal(1.4f, image.rectTransform.localScale.x, 3);
         Run(0.75f);
         Assert.Equal(0f, image.color.a);
         Assert.True(thrower);

@@ -160,6 +160,10 @@ public class MediaTests : GameTest
         Engine.Tick(Dt);
         Assert.Equal(1f, wall.GetFloat("_LightmapIntensity"));
         Assert.Equal(0.5f, lamp.GetColor("_EmissionColor").g, 4);
+        li.Owned = false;
+        var seen = new System.Collections.Generic.HashSet<float>();
+        for (int i = 0; i < 16; i++) { Engine.Tick(Dt); seen.Add(wall.GetFloat("_LightmapIntensity")); }
+        Assert.Equal(new System.Collections.Generic.HashSet<float> { 0.2f, 1f }, seen);
     }
 
     [Fact]
@@ -345,9 +349,11 @@ public class MediaTests : GameTest
     public void J64_FrameRate_ShowsTheAverageEachRefresh()
     {
         var text = Go("FPS", Vector3.zero, typeof(Text), typeof(FrameCounter)).GetComponent<Text>();
-        Run(0.5f);
-        Assert.Equal("", text.text);
+        Engine.Tick(0.25f);
         Engine.Tick(Dt);
+        Run(Dt, Dt / 2);
+        Assert.Equal("", text.text);
+        Engine.Tick(Dt / 2);
         Assert.Equal("8", text.text);
         Run(0.5f, 0.03125f);
         Assert.Equal("8", text.text);
@@ -378,7 +384,8 @@ public class MediaTests : GameTest
         Run(3f);
         Assert.Equal(2, power.CurrentLevel);
         Assert.Equal("3 3", label.GetComponent<Text>().text);
-        Run(1f, 1f / 64);
+        Run(0.75f, 1f / 128);
+        Engine.Tick(Dt);
         Assert.Equal(1, power.CurrentLevel);
     }
 }

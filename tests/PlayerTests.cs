@@ -73,11 +73,12 @@ public class PlayerTests : GameTest
         probe.Calls.Clear();
         probe.RaycastDistance = 2; // now out of reach
         Engine.Tick(Dt);
-        Assert.Equal(new[] { "NearEnd", "Released", "NearEnd" }, probe.Calls);
-
-        probe.gameObject.SetActive(false);
+        probe.RaycastDistance = 5;
+        Engine.Tick(Dt);
+        probe.gameObject.SetActive(false); // the look falls on the detector behind it
         LookDetector detector = Detector(new Vector3(0, 1.5f, 4));
         Engine.Tick(Dt);
+        Assert.Equal(new[] { "NearEnd", "Released", "NearEnd", "NearBegin", "NearEnd", "Released" }, probe.Calls);
         Engine.Tick(Dt);
         Engine.Tick(Dt);
         Assert.True(detector.GetIsMoveDetected());
@@ -247,12 +248,11 @@ public class PlayerTests : GameTest
         Engine.Tick(Dt);
         Text text = MessageText(show);
         Assert.True(text.GetComponent<CameraAlignement>().RealtimeUpdate);
-        show.DisplayMessage("Hide", 1f, 0.5f, Color.red);
+        show.DisplayMessage("Hide", 1f, 0.5f, new Color(0.2f, 0.4f, 0.6f));
         Engine.Tick(Dt);
         Assert.Equal("Hide", text.text);
         Assert.Equal(new Vector3(0, 1.5f, 30), text.rectTransform.position);
-        Assert.Equal(1f, text.color.a);
-        Assert.Equal(1f, text.color.r);
+        Assert.Equal(new Color(0.2f, 0.4f, 0.6f), text.color);
         Run(1.125f);
         Assert.Equal(0.5f, text.color.a, 3);
         Run(0.5f);

@@ -85,7 +85,6 @@ public class StartAndMenusTests : GameTest
         intro.CameraTransform = vignette.GetComponent<Camera>();
         var effect = vignette.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
         intro.FireEndPos = new Vector3(8, 0, 0);
-        intro.SinAmplitude = 0;
         intro.FadeDuration = 1;
 
         Engine.Tick(Dt);
@@ -94,15 +93,17 @@ public class StartAndMenusTests : GameTest
         Assert.True(intro.FireSound.isPlaying);
         Assert.Equal(0.5f, intro.IntroImages[0].fillAmount, 3);
         Assert.Equal(4f, intro.FireObject.transform.position.x, 3);
+        Assert.Equal(0.5f * Mathf.Sin(Time.time), intro.FireObject.transform.position.y, 3);
+        Assert.Equal(0.5f * Mathf.Sin(Time.time), intro.Canvas.anchoredPosition3D.y, 3);
         Assert.Equal(5f, intro.FireObject.m_Brightness, 3);
         Input.SetKey(KeyCode.Space, false);
-        Press(KeyCode.Space); // ignored while the image is still filling
-        Run(0.25f);
+        Run(0.5f);
         Assert.Equal(1f, intro.IntroImages[0].fillAmount);
         Assert.Equal(0f, intro.IntroImages[1].fillAmount);
 
         Press(KeyCode.Space);
-        Run(0.5f);
+        Run(0.25f);
+        Press(KeyCode.Space); // ignored while the image is still filling
         Assert.True(intro.IntroImages[1].fillAmount > 0);
         Assert.Equal("", SceneManager.GetActiveScene().name);
         Run(0.5f);
