@@ -11,6 +11,7 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    static readonly System.IO.TextWriter Stdout = Console.Out;
     readonly System.IO.StringWriter log = new System.IO.StringWriter();
     protected string Logged => log.ToString();
 
@@ -35,8 +36,8 @@ public abstract class GameTest : IDisposable
     /// <summary>A script's exception, logged by the engine as it goes on, fails the test.</summary>
     public void Dispose()
     {
-        Console.SetOut(new System.IO.StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.DoesNotMatch(@"(?m)^[\w.]+Exception\b", log.ToString());
+        Console.SetOut(Stdout);
+        Assert.DoesNotMatch(@"(?m)^[\w.]+Exception\b", Logged);
     }
 
     protected static GameObject Go(string name, Vector3 position, params Type[] components)
