@@ -35,6 +35,7 @@ public class ActionTriggerer : MonoBehaviour {
                         if (lastActionnable)
                         {
                             lastActionnable.OnActionnableNearEnd();
+                            lastActionnable.OnActionnableTriggerReleased();
                         }
 
                         lastActionnable = actionnableFound;

@@ -123,9 +123,7 @@ public class ActionnableLocker : Actionnable
                 float animFactor1 = Mathf.Clamp(timerRotation / RotationDuration, 0f, 1f);
                 Quaternion baseRotation1 = Quaternion.Slerp(endRot, startRot, animFactor1);
 
-                // Closing writes the rotation to both myTransform and MeshTransform, while opening
-                // writes only MeshTransform.
-                myTransform.rotation = MeshTransform.rotation = baseRotation1;
+                MeshTransform.rotation = baseRotation1;
                 
                 if (animFactor1 >= 1.0f)
                 {

@@ -37,9 +37,9 @@ public class AutoCombine : MonoBehaviour {
 
 				combine[i].mesh = meshFilters[i].sharedMesh;
 				combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
-				// This also disables the filter on this object itself, since
-				// GetComponentsInChildren includes it.
-				meshFilters[i].gameObject.SetActive(false);
+				// GetComponentsInChildren includes this object's own filter; it stays active to
+				// draw the combined mesh.
+				if (meshFilters[i] != myMeshFilter) meshFilters[i].gameObject.SetActive(false);
 			}
 			myMeshFilter.mesh = new Mesh();
 			myMeshFilter.mesh.CombineMeshes(combine);
@@ -48,7 +48,9 @@ public class AutoCombine : MonoBehaviour {
 			myMeshRenderer.material = meshFilters[1].GetComponent<MeshRenderer>().sharedMaterial;
 			
 			// Combined vertices are already in world space from localToWorldMatrix, so the root
-			// scale is reset.
+			// position, rotation and scale are reset.
+			myTransform.position = Vector3.zero;
+			myTransform.rotation = Quaternion.identity;
 			myTransform.localScale = new Vector3(1, 1, 1);
 		}
 	}

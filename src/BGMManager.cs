@@ -122,10 +122,12 @@ public class BGMManager : MonoBehaviour
     public void ChangeClip(int clipID)
     {
 		timer = 0f;
+		// A change started mid-fade keeps the volume cached before that fade, so the music comes
+		// back at it, and the clip swaps again at the new fade's midpoint.
+		if (!IsFading) cacheVolume = source.volume;
 		IsFading = true;
 		actualMusicID = clipID;
-		// A change started mid-fade caches the reduced volume, so the next fade peaks lower.
-		cacheVolume = source.volume;
+		hasBeenChanged = false;
 	}
 
 	void CheckPlayerPosition()
@@ -137,9 +139,10 @@ public class BGMManager : MonoBehaviour
 				&& lastPlayerRoomID != playerTracker.PlayerActualRoom)
             {
                 timer = 0f;
+                if (!IsFading) cacheVolume = source.volume;
                 IsFading = true;
                 actualMusicID = i;
-                cacheVolume = source.volume;
+                hasBeenChanged = false;
             }
         }
 

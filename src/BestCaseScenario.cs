@@ -116,13 +116,11 @@ public class BestCaseScenario : MonoBehaviour
         {
             return;
         }
-        // Claimed before the checks below, so a screaming clown leaves CurrentBCS set with nothing
-        // invoked.
-        CurrentBCS = this;
-
+        // Claimed only when the scenario plays, so a screaming clown leaves CurrentBCS free.
         if (!HasBeenPlayed 
             && !ClownManager.Instance.GetIsScreaming())
         {
+            CurrentBCS = this;
             HasBeenPlayed = true;
             if (PlayOnce)
             {

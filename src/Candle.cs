@@ -113,7 +113,7 @@ public class Candle : Actionnable
 
         OnActionnableUpdate();
 
-        textTimer += (textIsShown == true) ? Time.deltaTime : -Time.deltaTime;
+        textTimer = Mathf.Clamp(textTimer + ((textIsShown == true) ? Time.deltaTime : -Time.deltaTime), 0f, TextApparitionDuration);
         float animFactor = Mathf.Clamp(textTimer / TextApparitionDuration, 0f, 1f);
         textRectTransform.anchoredPosition3D = Vector3.Lerp(myTransform.position + TextOffsetBegin, myTransform.position + TextOffsetEnd, animFactor);
 

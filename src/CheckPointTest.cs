@@ -6,6 +6,7 @@ public class CheckPointTest : Checkpoint {
 	// Use this for initialization
 	void Start () {
         // Unless StartAwake is set, dependency objects start hidden.
+        IsAwake = StartAwake;
         if (!StartAwake)
         {
             for (int i = 0; i < Dependencies.Length; i++)

@@ -32,8 +32,7 @@ public class Checkpoint : MonoBehaviour
     #region main
     protected bool IsAwake = false;     // The checkpoint's state
     /// <summary>
-    /// Set by every DeactivateCheckpoint call, including the one Start makes when StartAwake is
-    /// false, and never reset back to false.
+    /// Set by every DeactivateCheckpoint call and never reset back to false.
     /// </summary>
     protected bool IsOver = false;      // Checkpoint has already been used.
 
@@ -87,10 +86,11 @@ public class Checkpoint : MonoBehaviour
     // Use this for initialization
     void Start ()
     {
-        // When StartAwake is true nothing is called here, so dependencies keep whatever active
-        // state the scene gave them.
+        // When StartAwake is true the checkpoint is awake at once and dependencies keep whatever
+        // active state the scene gave them; otherwise they are hidden until it is activated.
+        IsAwake = StartAwake;
         if (!StartAwake)
-            DeactivateCheckpoint();
+            OnCheckpointDeactivation();
     }
 	
 	// Update is called once per frame

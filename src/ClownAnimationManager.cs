@@ -15,10 +15,11 @@ public class ClownAnimationManager : MonoBehaviour
     public static ClownAnimationManager Instance;
 
     /// <summary>
-    /// Each case clears the other flags so only one pose bool stays on.
+    /// Screamer follows the state; each case clears the other flags so only one pose bool stays on.
     /// </summary>
     void UpdateAnimState()
     {
+        myAnimator.SetBool("Screamer", ClownState == eCLOWNANIMSTATE.eSCREAMER);
         switch (ClownState)
         {
             case eCLOWNANIMSTATE.eIDLE:
@@ -36,9 +37,8 @@ public class ClownAnimationManager : MonoBehaviour
                 myAnimator.SetBool("Dance", false);
                 break;
             case eCLOWNANIMSTATE.eSCREAMER:
-                // Screamer is only ever set true here and no case resets it, so once it is on it
-                // stays on. This case also leaves Walking as it was.
                 myAnimator.SetBool("Screamer", true);
+                myAnimator.SetBool("Walking", false);
                 myAnimator.SetBool("Crawl", false);
                 myAnimator.SetBool("Look", false);
                 myAnimator.SetBool("Crouch", false);

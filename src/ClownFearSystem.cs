@@ -382,7 +382,7 @@ public class ClownFearSystem : MonoBehaviour {
 		public void DoDeath() {
             timerDeath -= Time.deltaTime;
 			PlayerMentalHealth.Instance.SetMentalHealth(0f, true);
-            sourceAudio.volume = AudioDeathMaxVolume;
+            sourceAudio.volume = timerDeath >= 0 ? AudioDeathMaxVolume : 0f;
 
             // The pitch and volume fall to 0 over the last RippingTime part of DeathDuration; with
             // 5 s and 0.25 that is the last 1.25 s.
@@ -554,9 +554,9 @@ public class ClownFearSystem : MonoBehaviour {
 		if (CheckPlayerPresence() && !myPlayerMentalHealth.GetIsHidden()) {
 			//enter only if the player is in the same room
 			playerPresenceTime += Time.deltaTime;
-			// The drain grows with time spent in the room: after 2 s at force 50, one frame
-			// removes 0.1.
-			float horrorPoints = playerPresenceTime * AreaForce * 0.001f;
+			// The drain grows with time spent in the room: after 2 s at force 50, it removes
+			// 0.1 per second.
+			float horrorPoints = playerPresenceTime * AreaForce * 0.001f * Time.deltaTime;
 			myPlayerMentalHealth.RemoveMentalHealth(horrorPoints);
 
 			if (sourceAudio.volume <= 1f && !Screamer) {

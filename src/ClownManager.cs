@@ -76,6 +76,7 @@ public class ClownManager : MonoBehaviour
             fearSystem = GetComponentInChildren<ClownFearSystem>();
         if (!animManager)
             animManager = GetComponentInChildren<ClownAnimationManager>();
+        mySpotlight = GetComponentInChildren<Light>();
         if (mySpotlight)
             mySpotlight.enabled = false;
         // walkSound must be assigned in the inspector; looping keeps it playing from PlayWalkSound

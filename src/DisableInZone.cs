@@ -9,6 +9,7 @@ public class DisableInZone : MonoBehaviour {
 	public GameObject[] gameObjects;
 
 	private bool[] wasActive;
+	private int inside;
 
 	// Use this for initialization
 	void Start () {
@@ -17,7 +18,8 @@ public class DisableInZone : MonoBehaviour {
 
 	void OnTriggerEnter(Collider _collider)
 	{
-		
+		// Only the first to enter records and hides; the last to leave restores.
+		if (inside++ > 0) return;
 		for (int i = 0; i < gameObjects.Length; ++i)
 		{
 			// Recorded before hiding so that exit does not turn on objects that started inactive.
@@ -29,6 +31,7 @@ public class DisableInZone : MonoBehaviour {
 
 	void OnTriggerExit(Collider _collider)
 	{
+		if (--inside > 0) return;
 		for (int i = 0; i < gameObjects.Length; ++i) {
 			if (wasActive[i])
 				gameObjects[i].SetActive(true);

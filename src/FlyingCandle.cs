@@ -60,9 +60,8 @@ public class FlyingCandle : MonoBehaviour
 		if (isFlying) {
 			Ondulate ();
 		}
-        // GetKey is true on every frame the key is held, so Drop repeats and the spin is
-        // re-randomised each frame.
-        if (Input.GetKey(KeyCode.A)) {
+        // GetKeyDown drops once per press, so the spin is randomised once.
+        if (Input.GetKeyDown(KeyCode.A)) {
 			Drop ();
 		} 
 

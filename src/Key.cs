@@ -171,9 +171,8 @@ public class Key : Actionnable
 
         OnActionnableUpdate();
 
-        // textTimer is not clamped, so after a long hide it must count back up before the text
-        // fades in again.
-        textTimer += (textIsShown == true ? Time.deltaTime : -Time.deltaTime);
+        // textTimer is clamped to the fade, so a long hide or show never delays the next fade.
+        textTimer = Mathf.Clamp(textTimer + (textIsShown == true ? Time.deltaTime : -Time.deltaTime), 0, TextApparitionDuration);
 		float _alpha = Mathf.Clamp(textTimer / TextApparitionDuration, 0, 1);
 		textRectTransform.anchoredPosition3D = Vector3.Lerp(myTransform.position + TextOffsetBegin, myTransform.position + TextOffsetEnd, _alpha);
 

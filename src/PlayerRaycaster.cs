@@ -55,7 +55,10 @@ public class PlayerRaycaster : MonoBehaviour
             if (lastActionnable != _actionnable)
             {
                 if (lastActionnable != null)
+                {
                     lastActionnable.OnActionnableNearEnd();
+                    lastActionnable.OnActionnableTriggerReleased();
+                }
                 lastActionnable = _actionnable;
 
                 _actionnable.OnActionnableNearBegin();
@@ -93,9 +96,10 @@ public class PlayerRaycaster : MonoBehaviour
     /// <param name="_clownFearSystem">The detected clown fear system</param>
     void ClownFearSystemCase(RaycastHit _ray, ClownFearSystem _clownFearSystem)
     {
-        // Start depends only on lastClownFear being null, so looking straight from one fear system
-        // to another sends Update to the new one and no End to the old.
-        if (lastClownFear == null)
+        // Looking straight from one fear system to another ends the old look and starts the new.
+        if (lastClownFear != null && lastClownFear != _clownFearSystem)
+            lastClownFear.OnDirectLookEnd();
+        if (lastClownFear != _clownFearSystem)
             _clownFearSystem.OnDirectLookStart();
 
         else

@@ -34,6 +34,12 @@ public class PostProcessFXs : MonoBehaviour {
         else isAndroid = 0;
     }
 	
+    // The material is hidden and never saved, so no scene change frees it: it goes with this
+    // component.
+    void OnDestroy () {
+        Destroy(material);
+    }
+
 	// Update is called once per frame
 	void Update () {
         UpdateAmbient();

@@ -172,7 +172,8 @@ public class SimonGame : MonoBehaviour
     #region Public methods
     public void GiveAnswer(eSIMONTOUCHBUTTON _answer)
     {
-        if (state == eSIMONSTATE.eWAITFORANSWER)
+        // Presses in the pause after a completed round are ignored.
+        if (state == eSIMONSTATE.eWAITFORANSWER && !answered)
         {
             //Check if the sequence is valid
             if (_answer == Sequence[reader])

@@ -46,7 +46,7 @@ public class ClownTests : GameTest
         Assert.Equal(100f, Mind.GetMentalHealth());
         Fear.AreaActive = true;
         Run(0.25f);
-        Assert.Equal(100 - 3 * Dt * 50 * 0.001f, Mind.GetMentalHealth(), 3);
+        Assert.Equal(100 - 3 * Dt * 50 * 0.001f * Dt, Mind.GetMentalHealth(), 4);
         Mind.SetIsHidden(true);
         Run(0.375f);
         Assert.Equal(100f, Mind.GetMentalHealth());
@@ -111,8 +111,12 @@ public class ClownTests : GameTest
         smoke.burstTime = 0.25f;
         var animator = Clown.GetComponent<Animator>();
         var anim = Clown.GetComponent<ClownAnimationManager>();
+        var spot = Child(Clown, "Spot", Vector3.up, typeof(Light)).GetComponent<Light>();
         Engine.Tick(Dt);
         Assert.Equal(25f, smoke.ParticleSystems[0].emissionRate);
+        Assert.False(spot.enabled);
+        ClownMgr.SetSpotLightState(true);
+        Assert.True(spot.enabled);
         ClownMgr.SetClownPosition(new Vector3(0, 0, 5));
         Engine.Tick(Dt);
         Assert.Equal(0, Rooms.ClownActualRoom);
@@ -133,8 +137,11 @@ public class ClownTests : GameTest
         Engine.Tick(Dt);
         anim.ClownState = eCLOWNANIMSTATE.eSCREAMER;
         Engine.Tick(Dt);
-        Assert.True(animator.GetBool("Screamer") && animator.GetBool("Walking"));
-        Assert.False(animator.GetBool("Crawl"));
+        Assert.True(animator.GetBool("Screamer"));
+        Assert.False(animator.GetBool("Crawl") || animator.GetBool("Walking"));
+        anim.ClownState = eCLOWNANIMSTATE.eIDLE;
+        Engine.Tick(Dt);
+        Assert.False(animator.GetBool("Screamer"));
         ClownMgr.StopWalkSound();
         ClownMgr.EnableCollider();
         ClownMgr.MakeClownDisappear();

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -257,6 +258,8 @@ public class MediaTests : GameTest
     {
         var root = Go("Room", new Vector3(1, 0, 0), typeof(MeshFilter), typeof(MeshRenderer), typeof(AutoCombine));
         root.transform.localScale = new Vector3(2, 2, 2);
+        root.transform.rotation = Quaternion.Euler(0, 90, 0);
+        root.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.up } }; // the room's own mesh
         var wood = new Material((Shader)null);
         var parts = new GameObject[2];
         for (int i = 0; i < 2; i++)
@@ -265,8 +268,12 @@ public class MediaTests : GameTest
             parts[i].GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right } };
             parts[i].GetComponent<MeshRenderer>().sharedMaterial = i == 0 ? wood : new Material((Shader)null);
         }
+        System.Func<GameObject, System.Collections.Generic.IEnumerable<Vector3>> drawn = go =>
+            go.GetComponent<MeshFilter>().sharedMesh.vertices.Select(v => go.transform.localToWorldMatrix.MultiplyPoint(v)).ToArray();
+        Vector3[] before = new[] { root, parts[0], parts[1] }.SelectMany(drawn).ToArray();
         Engine.Tick(Dt);
-        Assert.Equal(new[] { new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(1, 2, 0), new Vector3(2, 2, 0) }, root.GetComponent<MeshFilter>().mesh.vertices);
+        Assert.Equal(new[] { new Vector3(1, 2, 0), new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(1, 2, 0), new Vector3(2, 2, 0) }, before);
+        Assert.Equal(before, drawn(root));
         Assert.False(parts[0].activeSelf || parts[1].activeSelf);
         Assert.True(root.activeSelf);
         Assert.Same(wood, root.GetComponent<MeshRenderer>().sharedMaterial);
@@ -312,7 +319,12 @@ public class MediaTests : GameTest
         var visitor = Go("Visitor", new Vector3(0, 0, 0.5f), typeof(BoxCollider), typeof(Rigidbody));
         Engine.Tick(Dt);
         Assert.False(shown.activeSelf || hidden.activeSelf);
+        var second = Go("Second", new Vector3(0, 0, -0.5f), typeof(BoxCollider), typeof(Rigidbody));
+        Engine.Tick(Dt);
         visitor.transform.position = new Vector3(0, 0, 5);
+        Engine.Tick(Dt);
+        Assert.False(shown.activeSelf);
+        second.transform.position = new Vector3(0, 0, -5);
         Engine.Tick(Dt);
         Assert.True(shown.activeSelf);
         Assert.False(hidden.activeSelf);

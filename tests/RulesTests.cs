@@ -6,19 +6,21 @@ using Xunit;
 public class RulesTests : GameTest
 {
     [Fact]
-    public void Raycaster_MovesFocusBetweenThingsAndReleasesWhenLookingAtNothing()
+    public void Raycaster_MovesFocusBetweenThingsReleasingTheOldOneAndReleasesWhenLookingAtNothing()
     {
         BuildPlayer();
         Probe left = Usable<Probe>(new Vector3(-1, 1.5f, 3)), right = Usable<Probe>(new Vector3(1, 1.5f, 3));
         LookAt(left);
+        Input.SetKey(KeyCode.E, true);
         Engine.Tick(Dt);
         LookAt(right);
         Engine.Tick(Dt);
-        Assert.Equal(new[] { "NearBegin", "NearEnd" }, left.Calls);
-        Assert.Equal(new[] { "NearBegin" }, right.Calls);
+        Input.SetKey(KeyCode.E, false);
+        Assert.Equal(new[] { "NearBegin", "Pressed", "Down", "NearEnd", "Released" }, left.Calls);
+        Assert.Equal(new[] { "NearBegin", "Down" }, right.Calls);
         CameraObject.transform.rotation = Quaternion.Euler(-90, 0, 0);
         Engine.Tick(Dt);
-        Assert.Equal(new[] { "NearBegin", "NearEnd", "Released" }, right.Calls);
+        Assert.Equal(new[] { "NearBegin", "Down", "NearEnd", "Released" }, right.Calls);
     }
 
     [Fact]
@@ -57,41 +59,51 @@ public class RulesTests : GameTest
     }
 
     [Fact]
-    public void Scenario_IsClaimedButNotPlayedWhileTheClownScreamsAndDoesNothingWithoutAClown()
+    public void Scenario_WaitsWhileTheClownScreamsAndDoesNothingWithoutAClown()
     {
         BuildWorld();
         LookDetector detector = Detector(new Vector3(0, 1.5f, 4));
         BestCaseScenario scenario = Scenario(detector);
+        scenario.PlayOnce = false;
         int played = 0;
         scenario.OnTriggerActivation.AddListener(() => played++);
         var pacing = Pacing(new eBCS_LVL { BCS_Frequence = 1, BCS_List = new[] { scenario } });
         pacing.launchAtStart = true;
         ClownMgr.SetIsScreaming(true);
         Run(0.5f);
-        Assert.Equal(scenario, BestCaseScenario.CurrentBCS);
-        Assert.Equal(0, played);
-        Assert.True(detector.GetComponent<BoxCollider>().enabled);
-
-        BestCaseScenario.CurrentBCS = null;
-        Object.Destroy(Clown);
-        Run(3f);
         Assert.Null(BestCaseScenario.CurrentBCS);
         Assert.Equal(0, played);
+        Assert.True(detector.GetComponent<BoxCollider>().enabled);
+        ClownMgr.SetIsScreaming(false);
+        Run(1.25f);
+        Assert.Equal(1, played);
+
+        Object.Destroy(Clown);
+        Engine.Tick(Dt);
+        BestCaseScenario.CurrentBCS = null;
+        Run(16f);
+        Assert.Null(BestCaseScenario.CurrentBCS);
+        Assert.Equal(1, played);
     }
 
     [Fact]
-    public void Music_AChangeStartedMidFadePeaksAtTheVolumeItStartedFrom()
+    public void Music_AChangeDuringAFadeLoadsItsTrackAndComesBackAtTheVolumeBeforeTheFade()
     {
         BuildWorld();
         Music.FadeOut = Music.FadeIn = 0.5f;
         Music.SetONDelayed(0);
         Engine.Tick(Dt);
-        Music.ChangeClip(1);
-        Run(0.25f);
-        Assert.Equal(0.5f, MusicSource.volume, 3);
-        Music.ChangeClip(0);
+        Player.transform.position = new Vector3(0, 0, 40);
+        Run(0.75f);
+        Assert.Equal("room1", MusicSource.clip.name);
+        Player.transform.position = Vector3.zero; // back while room 1 fades in
         Run(1f);
         Assert.Equal("room0", MusicSource.clip.name);
-        Assert.Equal(0.5f, MusicSource.volume, 3);
+        Assert.Equal(1f, MusicSource.volume, 3);
+        Music.ChangeClip(1);
+        Run(0.25f);
+        Music.ChangeClip(0); // halfway through the fade-out
+        Run(1f);
+        Assert.Equal(1f, MusicSource.volume, 3);
     }
 }

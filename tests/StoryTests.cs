@@ -409,10 +409,35 @@ public class StoryTests : GameTest
         manager.LoadCheckpoint(2);
         Assert.Contains("out of limits", Logged);
 
+        var plain = new CountingCheckpoint[3];
+        var shown = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            shown[i] = Go("Dependency" + i, Vector3.zero);
+            plain[i] = Go("Plain" + i, Vector3.zero, typeof(CountingCheckpoint)).GetComponent<CountingCheckpoint>();
+            plain[i].StartAwake = i == 0;
+            plain[i].Dependencies = new[] { shown[i] };
+        }
+        Go("Checkpoints", Vector3.zero, typeof(CheckPointManager)).GetComponent<CheckPointManager>().CheckpointList = plain;
+        Engine.Tick(Dt);
+        Assert.Equal(1, plain[0].Updates);
+        Assert.False(shown[1].activeSelf);
+        plain[0].DeactivateCheckpoint();
+        Run(0.5f);
+        Assert.True(shown[1].activeSelf);
+        Assert.False(shown[2].activeSelf);
+
         var empty = Go("Checkpoints", Vector3.zero, typeof(CheckPointManager));
         empty.GetComponent<CheckPointManager>().CheckpointList = new Checkpoint[0];
         Engine.Tick(Dt);
         Assert.False(empty);
         Assert.Contains("no checkpoint", Logged);
     }
+}
+
+/// <summary>A checkpoint whose per-frame hook counts its calls.</summary>
+public class CountingCheckpoint : Checkpoint
+{
+    public int Updates;
+    public override void OnCheckpointUpdate() => Updates++;
 }

@@ -102,6 +102,7 @@ public class ThingsTests : GameTest
         locker.SoundClose = Clip(5, "close");
         locker.FadeWithDistance = true;
         locker.TextSize = 50;
+        locker.MeshTransform = Child(locker.gameObject, "Door", Vector3.zero).transform;
         var sound = locker.GetComponent<AudioSource>();
         Hold(KeyCode.E, 0.5f);
         Assert.Equal(50, Label().fontSize);
@@ -114,6 +115,7 @@ public class ThingsTests : GameTest
         Assert.False(sound.isPlaying);
         Hold(KeyCode.E, 1f);
         Assert.Equal("close", sound.clip.name);
+        Assert.Equal(Vector3.forward, locker.transform.forward); // only the door turns
         Run(0.5f);
         Assert.Equal(Vector3.forward, locker.MeshTransform.forward);
         Assert.False(sound.isPlaying);
@@ -214,6 +216,8 @@ public class ThingsTests : GameTest
         Assert.Equal(1f, key.keyGraphism.transform.position.y, 3);
         Assert.True(key.GetTaken());
         Assert.Equal("66666660", Code(chest));
+        Run(key.TextApparitionDuration);
+        Assert.Equal(0f, Label().color.a);
     }
 
     [Fact]
@@ -341,7 +345,9 @@ public class ThingsTests : GameTest
         Assert.Equal(5f, simon.TouchRed.InternLight.intensity);
         Assert.Equal(1.5f, simon.TouchRed.GetComponent<MeshRenderer>().material.GetFloat("_LightmapIntensity"));
         Assert.True(simon.TouchRed.SoundToPlay.isPlaying);
-        Run(1.75f);
+        LookAt(simon.TouchBlue);
+        Press(KeyCode.E); // a press in the pause after a right answer does not lose the round
+        Run(1.5f);
         Assert.True(simon.TouchRed.SoundToPlay.isPlaying);
         Run(0.25f);
         Assert.True(simon.TouchGreen.SoundToPlay.isPlaying);
