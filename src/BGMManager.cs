@@ -138,11 +138,7 @@ public class BGMManager : MonoBehaviour
             if (TrackList[i].RoomID == playerTracker.PlayerActualRoom
 				&& lastPlayerRoomID != playerTracker.PlayerActualRoom)
             {
-                timer = 0f;
-                if (!IsFading) cacheVolume = source.volume;
-                IsFading = true;
-                actualMusicID = i;
-                hasBeenChanged = false;
+                ChangeClip(i);
             }
         }
 

@@ -97,10 +97,12 @@ public class PlayerRaycaster : MonoBehaviour
     void ClownFearSystemCase(RaycastHit _ray, ClownFearSystem _clownFearSystem)
     {
         // Looking straight from one fear system to another ends the old look and starts the new.
-        if (lastClownFear != null && lastClownFear != _clownFearSystem)
-            lastClownFear.OnDirectLookEnd();
         if (lastClownFear != _clownFearSystem)
+        {
+            if (lastClownFear != null)
+                lastClownFear.OnDirectLookEnd();
             _clownFearSystem.OnDirectLookStart();
+        }
 
         else
             _clownFearSystem.OnDirectLookUpdate();
