@@ -33,7 +33,7 @@ public class ActionnableHBCard : Actionnable {
         myText.enabled = _value;
     }
 
-    public bool GetAtivation() {
+    public bool GetActivation() {
         return isActivated;
     }
 

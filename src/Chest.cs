@@ -68,7 +68,7 @@ public class Chest : MonoBehaviour
         rotF = Quaternion.Euler(OpenRotation);
     }
 
-    void UpdateRouletttes()
+    void UpdateRoulettes()
     {
         ChestRoulette current = null;
         foreach (ChestRoulette roulette in roulettes)
@@ -108,7 +108,7 @@ public class Chest : MonoBehaviour
             DoorTransform.rotation = Quaternion.Slerp(rot0, rotF, timer / OpenDuration);
         }
 
-        UpdateRouletttes();
+        UpdateRoulettes();
     }
 
     public void ChangeNumber(int _index, int _direction)

@@ -14,7 +14,7 @@ public class Ending : MonoBehaviour
     public LookDetector triggerExit;
     public GameObject Nose;
     private NoseTrick NoseScript;
-    private AudioSource hearthbeat;
+    private AudioSource heartbeat;
     private bool sylelixDetection = false;
 
 
@@ -25,7 +25,7 @@ public class Ending : MonoBehaviour
     {
         Nose.SetActive(false);
         NoseScript = Nose.GetComponent<NoseTrick>();
-        hearthbeat = GetComponent<AudioSource>();
+        heartbeat = GetComponent<AudioSource>();
 	}
 
 	// Update is called once per frame
@@ -72,7 +72,7 @@ public class Ending : MonoBehaviour
             sylelixDetection = true;
             ClownFearSystem.Instance.SetEnding(true);
             NoseScript.LaunchNose();
-            hearthbeat.Play();
+            heartbeat.Play();
         }
     }
 }

@@ -7,15 +7,15 @@ public class LightshaftsForce : MonoBehaviour {
 
     public Transform TransformWithCameras;
 
-    private LightShafts Lighshaft;
+    private LightShafts Lightshaft;
 
     // Use this for initialization
     void Awake() {
-        Lighshaft = GetComponent<LightShafts>();
+        Lightshaft = GetComponent<LightShafts>();
 
         if (Application.platform == RuntimePlatform.Android)
         { 
-            Lighshaft.enabled = false;
+            Lightshaft.enabled = false;
         }
     }
 
@@ -23,7 +23,7 @@ public class LightshaftsForce : MonoBehaviour {
     {
         // Takes the place of any value set in the Inspector with the raycaster's transform.
         TransformWithCameras = PlayerRaycaster.Instance.transform;
-        Lighshaft.m_Cameras = TransformWithCameras.GetComponentsInChildren<Camera>();
+        Lightshaft.m_Cameras = TransformWithCameras.GetComponentsInChildren<Camera>();
     }
 
 

@@ -30,7 +30,7 @@ public class PlayerMentalHealth : MonoBehaviour {
 
 	Camera myCamera;
 
-	bool isOpressed;
+	bool isOppressed;
 	bool IsHidden = false;
 	bool isStun = false;
 	
@@ -79,14 +79,14 @@ public class PlayerMentalHealth : MonoBehaviour {
 		// Clamped to 0..100 here regardless of MaxMentalHealth; marking oppressed blocks recovery
 		// for this frame.
 		actualMentalHealth = Mathf.Clamp(actualMentalHealth - _amount, 0, 100);
-		isOpressed = true;
+		isOppressed = true;
 		UpdateCameraEffects();
 	}
 
 	public void SetMentalHealth(float _amount, bool Oppressed)
 	{
 		actualMentalHealth = Mathf.Clamp(_amount, 0, 100);
-		isOpressed = Oppressed;
+		isOppressed = Oppressed;
 		UpdateCameraEffects();
 	}
 
@@ -103,7 +103,7 @@ public class PlayerMentalHealth : MonoBehaviour {
 		}
 
 		// At RecoverRate 25, recovery from 0 to 100 takes four seconds.
-		if(actualMentalHealth < MaxMentalHealth && !isOpressed)
+		if(actualMentalHealth < MaxMentalHealth && !isOppressed)
 			actualMentalHealth += RecoverRate * Time.deltaTime;
 
 		// Any movement while stunned is undone by snapping back to the saved position.
@@ -161,6 +161,6 @@ public class PlayerMentalHealth : MonoBehaviour {
 		UpdateMentalhealth();
 		// Cleared after the update so a drain must be applied again every frame to keep recovery
 		// stopped.
-		isOpressed = false;
+		isOppressed = false;
 	}
 }

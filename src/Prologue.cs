@@ -32,7 +32,7 @@ public class Prologue : MonoBehaviour {
         }
 
         // Checked every tick, so the card can end this phase even during the fade-in.
-        if (hbCard.GetAtivation()) storyManagerInstance.NextPhase();
+        if (hbCard.GetActivation()) storyManagerInstance.NextPhase();
     }
 
     public void PhoneRingingSetActive()

@@ -133,12 +133,12 @@ public class ThingsTests : GameTest
         card.transform.SetParent(root.transform);
         Hold(KeyCode.E, 0.5f);
         Assert.True(music.isPlaying);
-        Assert.False(card.GetAtivation());
+        Assert.False(card.GetActivation());
         Assert.False(nose.enabled);
         Run(0.625f);
         Assert.True(nose.enabled);
         Hold(KeyCode.E, 1f);
-        Assert.True(card.GetAtivation());
+        Assert.True(card.GetActivation());
         Assert.False(music.isPlaying);
         Assert.False(nose.enabled);
         Assert.False(Label().enabled);
