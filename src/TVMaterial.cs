@@ -58,17 +58,17 @@ public class TVMaterial : MonoBehaviour {
         }
 
         float noise = 0;
-        float i = Time.time;
-        float frequency = 0.5f;
-        float amplitude = flickSpeed;
+        float time = Time.time;
+        float amplitude = 0.5f;
+        float speed = flickSpeed;
 
         // Sum of sines with rising speed (x1.9) and halving weight; weights 0.5+0.25+... stay
         // under 1, so the sum lies in (-1, 1).
-        for (int octavesi = 0; octavesi < octaves; octavesi++)
+        for (int octave = 0; octave < octaves; octave++)
         {
-            noise += Mathf.Sin(i * amplitude) * frequency;
-            amplitude *= 1.9f;
-            frequency *= 0.50f;
+            noise += Mathf.Sin(time * speed) * amplitude;
+            speed *= 1.9f;
+            amplitude *= 0.50f;
         }
 
         // Remaps to (0, 1); the lightmap blinks in the lower half.
