@@ -69,8 +69,7 @@ public class ActionnableHBCard : Actionnable {
             if (timerLoading >= LoadDuration) {
                 SetTextPresence(false);
 
-                Color currentColor = new Color(TextColor.r, TextColor.g, TextColor.b, 0);
-                myText.color = currentColor;
+                myText.color = new Color(TextColor.r, TextColor.g, TextColor.b, 0);
 
                 // textIsShown is cleared so the label timer counts down and the label stays
                 // hidden.

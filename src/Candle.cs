@@ -67,8 +67,7 @@ public class Candle : Actionnable
             if(timerLoading >= LoadDuration)
             {
                 Taken = true;
-                Color color = new Color(TextColor.r, TextColor.g, TextColor.b, 0.0f);
-                myText.color = color;
+                myText.color = new Color(TextColor.r, TextColor.g, TextColor.b, 0.0f);
                 textIsShown = false;
                 isActivated = true;
                 loading = false;
@@ -104,8 +103,7 @@ public class Candle : Actionnable
     void Start()
     {
         mainCameraTransform = PlayerRaycaster.Instance.transform;
-        // TextSize is cast to int because font sizes are whole numbers.
-        myText.fontSize = (int) TextSize;
+        myText.fontSize = TextSize;
     }
 
     void Update()

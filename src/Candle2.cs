@@ -168,9 +168,7 @@ public class Candle2 : MonoBehaviour
                 // to the rest branch.
                 if (myTimer / ClownPopToDoorTime <= 1.0f)
                 {
-                    Vector3 myPos = new Vector3();
-                    myPos = Vector3.Lerp(ClownPopPosition, ClownDoorPosition, (myTimer / ClownPopToDoorTime));
-                    myClown.SetClownPosition(myPos);
+                    myClown.SetClownPosition(Vector3.Lerp(ClownPopPosition, ClownDoorPosition, (myTimer / ClownPopToDoorTime)));
                 }
                 else
                 {
@@ -188,9 +186,7 @@ public class Candle2 : MonoBehaviour
             case eCLOWNTRAVEL.DOOR:
                 if (myTimer / ClownDoorToDeskTime <= 1.0f)
                 {
-                    Vector3 myPos = new Vector3();
-                    myPos = Vector3.Lerp(ClownDoorPosition, ClownDeskPosition, (myTimer / ClownDoorToDeskTime));
-                    myClown.SetClownPosition(myPos);
+                    myClown.SetClownPosition(Vector3.Lerp(ClownDoorPosition, ClownDeskPosition, (myTimer / ClownDoorToDeskTime)));
                 }
                 else
                 {
@@ -206,9 +202,7 @@ public class Candle2 : MonoBehaviour
             case eCLOWNTRAVEL.DESK:
                 if (myTimer / ClownDeskToWashroomTime <= 1.0f)
                 {
-                    Vector3 myPos = new Vector3();
-                    myPos = Vector3.Lerp(ClownDeskPosition, ClownEndPosition, (myTimer / ClownDeskToWashroomTime));
-                    myClown.SetClownPosition(myPos);
+                    myClown.SetClownPosition(Vector3.Lerp(ClownDeskPosition, ClownEndPosition, (myTimer / ClownDeskToWashroomTime)));
                 }
                 else
                 {

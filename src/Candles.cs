@@ -138,7 +138,7 @@ public class Candles : MonoBehaviour
         timerFlying += Time.deltaTime*FlyingFrequence;
         if (timerFlying > 6.283) timerFlying=0.0f;
 
-        Vector3 myNewPosition = new Vector3();
+        Vector3 myNewPosition;
         for (int i = 0; i < CandleGraphics.Length; ++i)
         {
             // Each graphic keeps its own x and z; only y follows the shared sine.

@@ -17,8 +17,7 @@ public class CentralCandle : Actionnable
 	public void OnCandleTaken()
 	{
         //delete the text
-        Color _col = new Color(0, 0, 0, 0);
-        myText.color = _col;
+        myText.color = new Color(0, 0, 0, 0);
         Destroy(gameObject);
     }
 	//============================================================================================
@@ -44,8 +43,7 @@ public class CentralCandle : Actionnable
         float _alpha = Mathf.Clamp(textTimer / TextApparitionDuration, 0, 1);
         textRectTransform.anchoredPosition3D = Vector3.Lerp(myTransform.position + TextOffsetBegin, myTransform.position + TextOffsetEnd, _alpha);
 
-        Color _col = new Color(TextColor.r, TextColor.g, TextColor.b, _alpha);
-        myText.color = _col;
+        myText.color = new Color(TextColor.r, TextColor.g, TextColor.b, _alpha);
 
         // Font size is forced to 15 every frame, overriding TextSize.
         myText.fontSize = 15;

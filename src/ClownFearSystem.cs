@@ -228,8 +228,7 @@ public class ClownFearSystem : MonoBehaviour {
 			timerScreamer += Time.deltaTime;
 			PlayerMentalHealth.Instance.SetMentalHealth(100f, true);
 			if (timerScreamer >= delay) {
-				Vector3 right = new Vector3(0, 0, 0);
-				right = right + cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
+				Vector3 right = cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
 				right.y = ScreamerPosY;
 				right.z = ScreamerPosZ;
 				transform.localPosition = right;
@@ -261,8 +260,7 @@ public class ClownFearSystem : MonoBehaviour {
 			// Each step lasts a 0.1 s window, so it is missed when ScreamerSpeed is below 0.1 or a
 			// frame takes longer than the window.
 			if (timerScreamer >= ScreamerSpeed && timerScreamer <= ScreamerSpeed + 0.1f) {
-				Vector3 right = new Vector3(0, 0, 0);
-				right = right + cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
+				Vector3 right = cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
 				right.y = ScreamerPosY;
                 // The clown steps closer over three steps (z offsets 10, 7.5, then 5) and then
                 // lands at ScreamerPosZ.
@@ -271,24 +269,21 @@ public class ClownFearSystem : MonoBehaviour {
 			}
 
 			if (timerScreamer >= ScreamerSpeed * 2.0f && timerScreamer <= ScreamerSpeed * 2.0f + 0.1f) {
-				Vector3 right = new Vector3(0, 0, 0);
-				right = right + cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
+				Vector3 right = cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
 				right.y = ScreamerPosY;
 				right.z = ScreamerPosZ + 7.5f;
 				transform.localPosition = right;
 			}
 
 			if (timerScreamer >= ScreamerSpeed * 3.0f && timerScreamer <= ScreamerSpeed * 3.0f + 0.1f) {
-				Vector3 right = new Vector3(0, 0, 0);
-				right = right + cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
+				Vector3 right = cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
 				right.y = ScreamerPosY;
 				right.z = ScreamerPosZ + 5f;
 				transform.localPosition = right;
 			}
 
 			if (timerScreamer >= ScreamerSpeed * 4.0f ) {
-				Vector3 right = new Vector3(0, 0, 0);
-				right = right + cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
+				Vector3 right = cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
 				right.y = ScreamerPosY;
 				right.z = ScreamerPosZ;
 				transform.localPosition = right;
@@ -342,8 +337,7 @@ public class ClownFearSystem : MonoBehaviour {
 								// the swing-in.
 								PlayerMentalHealth.Instance.SetIsStun(true);
 							}
-							Vector3 right = new Vector3(0, 0, 0);
-							right = right + cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
+							Vector3 right = cameraTransform.right * Random.Range(-ScreamerAmplitudeX, ScreamerAmplitudeX);
 							right.y = ScreamerPosY;
 							right.z = ScreamerPosZ;
 							transform.localPosition = right;
@@ -511,9 +505,7 @@ public class ClownFearSystem : MonoBehaviour {
 			Debug.DrawRay (origin, endPos, Color.red);
 			RaycastHit hit = new RaycastHit();
 
-			bool hit_bool = Physics.Raycast(ray, out hit, Mathf.Infinity, LayerRaycastDetection, QueryTriggerInteraction.Ignore);
-
-			if(hit_bool)
+			if(Physics.Raycast(ray, out hit, Mathf.Infinity, LayerRaycastDetection, QueryTriggerInteraction.Ignore))
             {
 				if (hit.transform.tag == "Player") {
 					OnIndirectLook ();

@@ -95,10 +95,9 @@ public class Key : Actionnable
                 Taken = true;
 
                 //make the text disapear
-                Color _col = new Color(TextColor.r, TextColor.g, TextColor.b, 0);
                 // Alpha is forced to zero here, but Update rewrites the text colour every frame
                 // from textTimer.
-                myText.color = _col;
+                myText.color = new Color(TextColor.r, TextColor.g, TextColor.b, 0);
                 textIsShown = false;
                 isActivated = true;
 

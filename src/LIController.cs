@@ -30,12 +30,9 @@ public class LIController : MonoBehaviour {
 
         for(int i = 0; i < LightMaterials.Length; ++i)
         {
-            Color c = new Color();
             // Starting emission is stored so that intensity scales from it instead of compounding
             // each frame.
-            c = LightMaterials[i].GetColor("_EmissionColor");
-
-            initColors[i] = c;
+            initColors[i] = LightMaterials[i].GetColor("_EmissionColor");
         }
     }
 

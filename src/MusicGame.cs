@@ -84,9 +84,7 @@ public class MusicGame : Actionnable
             // Update and UpdateMusic no longer run.
             if(timerLoading >= LoadDuration)
             {
-                Color cachecolor = new Color(TextColor.r, TextColor.g, TextColor.b, 0);
-
-                myText.color = cachecolor;
+                myText.color = new Color(TextColor.r, TextColor.g, TextColor.b, 0);
 
                 textIsShown = false;
 

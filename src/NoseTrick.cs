@@ -55,8 +55,7 @@ public class NoseTrick : MonoBehaviour
         NewPos.x += Mathf.Cos(DecaleHorizontal) * NoseHorizontalAmplitude;
         transform.position = NewPos;
 
-        Color c = new Color();
-        c = myMaterial.color;
+        Color c = myMaterial.color;
         // Alpha is the z gap over 3, so it is opaque at 3 units or more and fades as it closes,
         // e.g. a gap of 1.5 gives 0.5.
         c.a = (cameraT.position.z-NewPos.z)/3;
@@ -89,8 +88,7 @@ public class NoseTrick : MonoBehaviour
             Ray ray = new Ray(origin, direction);
             Debug.DrawRay(origin, direction, Color.red);
             RaycastHit hit = new RaycastHit();
-            bool raycastHit = Physics.Raycast(ray, out hit, Mathf.Infinity, LayerRaycastDetection, QueryTriggerInteraction.Ignore);
-            if (raycastHit)
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity, LayerRaycastDetection, QueryTriggerInteraction.Ignore))
             {
                 if (hit.transform.tag == "Player")
                 {
