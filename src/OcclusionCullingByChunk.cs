@@ -17,8 +17,6 @@ public class OcclusionCullingByChunk : MonoBehaviour {
     /// any trigger fires.
     /// </summary>
     private OcclusionCullingByChunkChunk[] chunks;
-    public OcclusionCullingByChunk() {
-    }
     public void SetPlayerActualRoom(int _id) {
         PlayerActualRoom = _id;
     }

@@ -10,6 +10,4 @@ public class OcclusionCullingByChunkChunk {
 	public LightShafts[] lightShafts;
 	public Collider[] colliders;
 	public GameObject[] particles;
-	public OcclusionCullingByChunkChunk() {
-	}
 }

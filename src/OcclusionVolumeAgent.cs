@@ -14,8 +14,6 @@ public class OcclusionVolumeAgent : MonoBehaviour {
     /// </summary>
     public int[] ChunksToShow;
     private int volumeAgentID;
-    public OcclusionVolumeAgent() {
-    }
     public void SetVolumeAgentID(int _id) {
         volumeAgentID = _id;
     }
