@@ -15,7 +15,7 @@ public class NoseTrick : MonoBehaviour
     #region Private var
     MeshRenderer myRenderer;
     Material myMaterial;
-    Material myMaterial1;
+    Material myTrailMaterial;
     PlayerInstance myInstance;
     Collider clownCollider;
     public LayerMask LayerRaycastDetection;
@@ -60,7 +60,7 @@ public class NoseTrick : MonoBehaviour
         // e.g. a gap of 1.5 gives 0.5.
         c.a = (cameraT.position.z-NewPos.z)/3;
         myMaterial.color = c;
-        myMaterial1.color = c;
+        myTrailMaterial.color = c;
 
 
         // Once the z gap drops below LenghtScreamer, the player counts as hit.
@@ -129,7 +129,7 @@ public class NoseTrick : MonoBehaviour
         NoseInitialPos = transform.position;
         clownCollider = GetComponent<Collider>();
         myMaterial = GetComponent<MeshRenderer>().material;
-        myMaterial1 = GetComponent<TrailRenderer>().material;
+        myTrailMaterial = GetComponent<TrailRenderer>().material;
         myRenderer = GetComponent<MeshRenderer>();
         // The nose stays hidden until LaunchNose is called.
         myRenderer.enabled = false;

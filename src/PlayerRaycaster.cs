@@ -37,9 +37,9 @@ public class PlayerRaycaster : MonoBehaviour
     /// <summary>
     /// Function to call when an actionnable object is detected
     /// </summary>
-    /// <param name="_ray">The ray who detected the object</param>
+    /// <param name="_hit">The raycast hit on the detected object</param>
     /// <param name="_actionnable">The detected actionnable</param>
-    void ActionnableCase(RaycastHit _ray, Actionnable _actionnable)
+    void ActionnableCase(RaycastHit _hit, Actionnable _actionnable)
     {
         // Left mouse button acts as the trigger for every actionnable, alongside each object's own
         // Key.
@@ -49,7 +49,7 @@ public class PlayerRaycaster : MonoBehaviour
 
         // The ray itself has no length limit, so reach is checked here against each object's own
         // RaycastDistance.
-        if (_ray.distance <= _actionnable.RaycastDistance) // If the distance can be reached
+        if (_hit.distance <= _actionnable.RaycastDistance) // If the distance can be reached
         {
             // Actionnable objects management
             if (lastActionnable != _actionnable)
@@ -92,9 +92,9 @@ public class PlayerRaycaster : MonoBehaviour
     /// <summary>
     /// Function to call when an clown fear system is detected
     /// </summary>
-    /// <param name="_ray">The ray who detected the object</param>
+    /// <param name="_hit">The raycast hit on the detected object</param>
     /// <param name="_clownFearSystem">The detected clown fear system</param>
-    void ClownFearSystemCase(RaycastHit _ray, ClownFearSystem _clownFearSystem)
+    void ClownFearSystemCase(RaycastHit _hit, ClownFearSystem _clownFearSystem)
     {
         // Looking straight from one fear system to another ends the old look and starts the new.
         if (lastClownFear != _clownFearSystem)
@@ -116,15 +116,15 @@ public class PlayerRaycaster : MonoBehaviour
     {
         // Only the closest hit on RaycastLayerMask is returned, so a nearer object blocks anything
         // behind it.
-        RaycastHit ray;
+        RaycastHit hit;
 
         // Do a raycast
         if (Physics.Raycast(myTransform.position, myTransform.forward,
-            out ray, Mathf.Infinity, RaycastLayerMask))
+            out hit, Mathf.Infinity, RaycastLayerMask))
         {
             // Components are looked up on the hit transform itself, not on its parents or
             // children.
-            Transform t = ray.transform;
+            Transform t = hit.transform;
             Actionnable actionnable = t.GetComponent<Actionnable>();
             ClownFearSystem clownFearSystem = t.GetComponent<ClownFearSystem>();
             LookDetector lookDetector = t.GetComponent<LookDetector>();
@@ -134,7 +134,7 @@ public class PlayerRaycaster : MonoBehaviour
                 lookDetector.SetRaycastTargetToTrue();
 
             if (actionnable)
-                ActionnableCase(ray, actionnable);
+                ActionnableCase(hit, actionnable);
 
             else
             {
@@ -150,7 +150,7 @@ public class PlayerRaycaster : MonoBehaviour
 
             // Clown case
             if (clownFearSystem)
-                ClownFearSystemCase(ray, clownFearSystem);
+                ClownFearSystemCase(hit, clownFearSystem);
 
             else
             {
